@@ -1,0 +1,20 @@
+using UnityEngine;
+
+namespace SeldaDex.Assets
+{
+    /// <summary>
+    /// Gives sprites of the sprite atlases kept under Resources/Atlas.
+    /// </summary>
+    public class AtlasService
+    {
+        /// <summary>
+        /// The sprite called name in the atlas called atlas.
+        /// </summary>
+        public Sprite GetSprite(string atlas, string name)
+        {
+            Sprite sprite = Resources.Load<Sprite>("Atlas/" + atlas + "/" + name);
+            sprite.name = name;
+            return sprite;
+        }
+    }
+}

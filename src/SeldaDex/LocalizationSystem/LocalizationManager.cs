@@ -1,0 +1,79 @@
+using System.Collections.Generic;
+using Newtonsoft.Json;
+using SeldaDex.StreamAssetsManagement;
+using UnityEngine;
+
+namespace SeldaDex.LocalizationSystem
+{
+    /// <summary>
+    /// Keeps the registered texts showing their identifiers' content from the current
+    /// LocalizationData layer, read from "Localization/&lt;tag&gt;.json" in streaming assets
+    /// (a plain identifier → text object).
+    /// </summary>
+    public class LocalizationManager : MonoBehaviour
+    {
+        /// <summary>
+        /// The layer loaded at start.
+        /// </summary>
+        public const string DEFAULT_LOCALIZATION = "zh-CN";
+
+        /// <summary>
+        /// The manager of the running game, set in Awake.
+        /// </summary>
+        public static LocalizationManager instance;
+
+        private readonly HashSet<LocalizationText> registeredTexts = new HashSet<LocalizationText>();
+        private LocalizationData currentLayer;
+
+        private void Awake()
+        {
+            instance = this;
+        }
+
+        private void Start()
+        {
+            // Streaming assets are initialized by the startup code before this first Start.
+            LoadLayer(DEFAULT_LOCALIZATION);
+        }
+
+        /// <summary>
+        /// Loads the layer of the given tag and shows it on every registered text.
+        /// </summary>
+        public void LoadLayer(string locTag)
+        {
+            currentLayer = new LocalizationData(locTag);
+            string json = BetterStreamingAssets.ReadAllText("Localization/" + locTag + ".json");
+            currentLayer.locContent = JsonConvert.DeserializeObject<Dictionary<string, string>>(json);
+            foreach (LocalizationText text in registeredTexts)
+            {
+                ShowContent(text);
+            }
+        }
+
+        /// <summary>
+        /// Adds the text and shows its identifier's content.
+        /// </summary>
+        public void RegisterText(LocalizationText text)
+        {
+            registeredTexts.Add(text);
+            ShowContent(text);
+        }
+
+        /// <summary>
+        /// Removes the text; later layers no longer reach it.
+        /// </summary>
+        public void UnregisterText(LocalizationText text)
+        {
+            registeredTexts.Remove(text);
+        }
+
+        private void ShowContent(LocalizationText text)
+        {
+            // A text registered before the first layer is loaded gets its content with the layer.
+            if (currentLayer != null && currentLayer.locContent.TryGetValue(text.textIdentifier, out string content))
+            {
+                text.text = content;
+            }
+        }
+    }
+}

@@ -1,0 +1,4 @@
+// Imported by first-commit files but holding no type of its own; declared so the using compiles.
+namespace SeldaDex.Tools
+{
+}

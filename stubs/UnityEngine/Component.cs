@@ -1,0 +1,127 @@
+// Stand-in for the Unity engine, which is not rebuilt here: Component, Behaviour and MonoBehaviour.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    /// <summary>A part attached to a GameObject.</summary>
+    public class Component : Object
+    {
+        internal GameObject owner;
+
+        /// <summary>The GameObject this component is attached to.</summary>
+        public GameObject gameObject => owner;
+
+        /// <summary>The GameObject's Transform.</summary>
+        public Transform transform => owner.transform;
+
+        /// <summary>The GameObject's tag.</summary>
+        public string tag
+        {
+            get => owner.tag;
+            set => owner.tag = value;
+        }
+
+        internal override string GetObjectName() => owner != null ? owner.name : base.GetObjectName();
+
+        internal override void SetObjectName(string value)
+        {
+            if (owner != null)
+            {
+                owner.name = value;
+            }
+            else
+            {
+                base.SetObjectName(value);
+            }
+        }
+
+        /// <summary>Whether the GameObject's tag equals the given one.</summary>
+        public bool CompareTag(string tag) => owner.tag == tag;
+
+        /// <summary>First component of type T (class or interface) on the same GameObject, or null.</summary>
+        public T GetComponent<T>() => owner.GetComponent<T>();
+
+        /// <summary>First component of the given type on the same GameObject, or null.</summary>
+        public Component GetComponent(Type type) => owner.GetComponent(type);
+
+        /// <summary>Every component of type T on the same GameObject.</summary>
+        public T[] GetComponents<T>() => owner.GetComponents<T>();
+
+        /// <summary>First component of type T on the GameObject or its descendants.</summary>
+        public T GetComponentInChildren<T>(bool includeInactive = false) => owner.GetComponentInChildren<T>(includeInactive);
+
+        /// <summary>Every component of type T on the GameObject and its descendants.</summary>
+        public T[] GetComponentsInChildren<T>(bool includeInactive = false) => owner.GetComponentsInChildren<T>(includeInactive);
+
+        /// <summary>First component of type T on the GameObject or its ancestors.</summary>
+        public T GetComponentInParent<T>() => owner.GetComponentInParent<T>();
+    }
+
+    /// <summary>A component that can be enabled and disabled.</summary>
+    public class Behaviour : Component
+    {
+        internal bool enabledFlag = true;
+
+        /// <summary>Enabled flag; a MonoBehaviour gets OnEnable/OnDisable when this changes while active.</summary>
+        public bool enabled
+        {
+            get => enabledFlag;
+            set
+            {
+                if (enabledFlag == value)
+                {
+                    return;
+                }
+                enabledFlag = value;
+                EngineLoop.EnabledChanged(this);
+            }
+        }
+
+        /// <summary>Enabled and on an object active in the hierarchy.</summary>
+        public bool isActiveAndEnabled => enabledFlag && owner != null && owner.activeInHierarchy;
+    }
+
+    /// <summary>Base of scripts: receives Awake, OnEnable, Start, Update, OnDisable and OnDestroy, and runs coroutines.</summary>
+    public class MonoBehaviour : Behaviour
+    {
+        internal bool awoken;
+        internal bool started;
+        internal bool enableSent;
+        internal readonly List<Coroutine> coroutines = new List<Coroutine>();
+
+        /// <summary>Starts a coroutine; it runs now up to its first yield, then after Update each frame.</summary>
+        public Coroutine StartCoroutine(IEnumerator routine)
+        {
+            if (!owner.activeInHierarchy)
+            {
+                Debug.LogError($"Coroutine couldn't be started because the the game object '{name}' is inactive!");
+                return null;
+            }
+            Coroutine c = new Coroutine(this, routine);
+            coroutines.Add(c);
+            c.Advance();
+            return c;
+        }
+
+        /// <summary>Stops a coroutine started by this behaviour.</summary>
+        public void StopCoroutine(Coroutine routine)
+        {
+            if (routine != null)
+            {
+                routine.Stop();
+            }
+        }
+
+        /// <summary>Stops every coroutine of this behaviour, nested ones included.</summary>
+        public void StopAllCoroutines()
+        {
+            foreach (Coroutine c in coroutines.ToArray())
+            {
+                c.Stop();
+            }
+            coroutines.Clear();
+        }
+    }
+}
