@@ -252,12 +252,14 @@ public abstract class BaseCharacterController : BaseObject
     public abstract bool CanGetDamage();
 
     /// <summary>
-    /// Hook for the character becoming immobile.
+    /// Hook for the physic status making the character immobile. Nothing applies a status yet,
+    /// so nothing calls it.
     /// </summary>
     protected abstract void GetImmobile();
 
     /// <summary>
-    /// Hook for damage over time of the given type.
+    /// Hook for a tick of the element buffer's damage over time (types 0 to 3). Nothing applies
+    /// an element mark yet, so nothing calls it.
     /// </summary>
     protected abstract void UpdateDOTBuffer(int type, float dmg);
 

@@ -216,35 +216,35 @@ public class DynamicDataService
     public void ChangeLeftElement(int element)
     {
         leftElement = element;
-        BroadcastService.Instance.BroadcastInformation(BroadcastInformation.CreateInformation("ElementSwitch", "LeftElement"));
+        Broadcast("ElementSwitch", "LeftElement");
     }
 
     /// <summary>Changes the right hand's element.</summary>
     public void ChangeRightElement(int element)
     {
         rightElement = element;
-        BroadcastService.Instance.BroadcastInformation(BroadcastInformation.CreateInformation("ElementSwitch", "RightElement"));
+        Broadcast("ElementSwitch", "RightElement");
     }
 
     /// <summary>Changes the magic shield's element.</summary>
     public void SetupMagicShieldElement(int element)
     {
         shieldElement = element;
-        BroadcastService.Instance.BroadcastInformation(BroadcastInformation.CreateInformation("ElementSwitch", "ShieldElement"));
+        Broadcast("ElementSwitch", "ShieldElement");
     }
 
     /// <summary>Picks the left hand's weapon type.</summary>
     public void SetupPlayerLeftWeapon(int type)
     {
         leftWeaponType = type;
-        BroadcastService.Instance.BroadcastInformation(BroadcastInformation.CreateInformation("WeaponChange", "LeftWeapon"));
+        Broadcast("WeaponChange", "LeftWeapon");
     }
 
     /// <summary>Picks the right hand's weapon type.</summary>
     public void SetupPlayerRightWeapon(int type)
     {
         rightWeaponType = type;
-        BroadcastService.Instance.BroadcastInformation(BroadcastInformation.CreateInformation("WeaponChange", "RightWeapon"));
+        Broadcast("WeaponChange", "RightWeapon");
     }
 
     /// <summary>
@@ -308,23 +308,28 @@ public class DynamicDataService
     /// <summary>Raises the magic shield's maximum; the new points come filled.</summary>
     public void UpgradeMagicShield() { magicShieldUpgrade++; PlayerRestoreMagicShield(MAGIC_SHIELD_STEP); }
     /// <summary>Raises physic resistance.</summary>
-    public void UpgradePhysicResist() { physicResistUpgrade++; NotifyStatusChange(); }
+    public void UpgradePhysicResist() { physicResistUpgrade++; }
     /// <summary>Raises magic resistance.</summary>
-    public void UpgradeMagicResist() { magicResistUpgrade++; NotifyStatusChange(); }
+    public void UpgradeMagicResist() { magicResistUpgrade++; }
     /// <summary>Raises the magic enhance level.</summary>
-    public void UpgradeMagicEnhance() { magicEnhance++; NotifyStatusChange(); }
+    public void UpgradeMagicEnhance() { magicEnhance++; }
     /// <summary>Raises movement speed.</summary>
-    public void UpgradeMoveSpeed() { moveSpeedUpgrade++; NotifyStatusChange(); }
+    public void UpgradeMoveSpeed() { moveSpeedUpgrade++; }
     /// <summary>Raises the damage level.</summary>
-    public void UpgradeDamage() { damageUpgrade++; NotifyStatusChange(); }
+    public void UpgradeDamage() { damageUpgrade++; }
     /// <summary>Shortens the dodge cooldown.</summary>
-    public void UpgradeDodgeCooldown() { dodgeCooldownUpgrade++; NotifyStatusChange(); }
+    public void UpgradeDodgeCooldown() { dodgeCooldownUpgrade++; }
     /// <summary>Raises the hit health level.</summary>
-    public void UpgradeHitHealth() { hitHealthUpgrade++; NotifyStatusChange(); }
+    public void UpgradeHitHealth() { hitHealthUpgrade++; }
     #endregion
 
-    private void NotifyStatusChange()
+    private static void NotifyStatusChange()
     {
-        BroadcastService.Instance.BroadcastInformation(BroadcastInformation.CreateInformation("StatusChange", "PlayerStatus"));
+        Broadcast("StatusChange", "PlayerStatus");
+    }
+
+    private static void Broadcast(string action, string content)
+    {
+        BroadcastService.Instance.BroadcastInformation(BroadcastInformation.CreateInformation(action, content));
     }
 }

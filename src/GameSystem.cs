@@ -225,7 +225,7 @@ public class GameSystem
 public class GameConfigs
 {
     /// <summary>Input type, an index into GlobalConfigs.GameInputTypeNameList; 2 is the one offered.</summary>
-    public int inputType = 2;
+    public int inputType = InputManager.BaseInput.InputTouch;
     /// <summary>Music volume grade, 0 to 4; each grade is a quarter of full volume.</summary>
     public int musicVolume = 4;
     /// <summary>Effect volume grade, 0 to 4.</summary>

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using SeldaDex.Services.Broadcast;
 using SeldaDex.Services.Events;
@@ -16,12 +17,6 @@ public class PlayerInitWindow : ViewWindow
     /// </summary>
     public const string WINDOW_IDENTIFIER = "PlayerInitWindow";
 
-    private Button leftWeaponButton;
-    private Button leftElementButton;
-    private Button rightWeaponButton;
-    private Button rightElementButton;
-    private Button confirmButton;
-
     private Text leftWeaponText;
     private Text leftElementText;
     private Text rightWeaponText;
@@ -34,6 +29,11 @@ public class PlayerInitWindow : ViewWindow
     /// </summary>
     private bool isPickLeft;
 
+    private static DynamicDataService Data
+    {
+        get { return GameSystem.Instance.dynamicData; }
+    }
+
     /// <summary>
     /// Creates the router for the selection windows' answers.
     /// </summary>
@@ -44,35 +44,34 @@ public class PlayerInitWindow : ViewWindow
     }
 
     /// <summary>
-    /// Finds the pick and confirm buttons and their labels.
+    /// Finds the pick buttons' labels and wires the pick and confirm buttons.
     /// </summary>
     protected override void LoadViews()
     {
         base.LoadViews();
-        leftWeaponButton = FindComponent<Button>("ContentArea/LeftWeaponButton");
-        leftElementButton = FindComponent<Button>("ContentArea/LeftElementButton");
-        rightWeaponButton = FindComponent<Button>("ContentArea/RightWeaponButton");
-        rightElementButton = FindComponent<Button>("ContentArea/RightElementButton");
-        confirmButton = FindComponent<Button>("ContentArea/ConfirmButton");
         leftWeaponText = FindComponent<Text>("ContentArea/LeftWeaponButton/Text");
         leftElementText = FindComponent<Text>("ContentArea/LeftElementButton/Text");
         rightWeaponText = FindComponent<Text>("ContentArea/RightWeaponButton/Text");
         rightElementText = FindComponent<Text>("ContentArea/RightElementButton/Text");
-        leftWeaponButton.SetupButtonListener(() => RequestWeaponSelect(true));
-        rightWeaponButton.SetupButtonListener(() => RequestWeaponSelect(false));
-        leftElementButton.SetupButtonListener(() => RequestElementSelect(true));
-        rightElementButton.SetupButtonListener(() => RequestElementSelect(false));
-        confirmButton.SetupButtonListener(OnConfirmButtonClick);
+        FindComponent<Button>("ContentArea/LeftWeaponButton").SetupButtonListener(
+            () => RequestSelect("WeaponSelectWindow", true, Data.GetPlayerLeftWeaponType(), Data.GetPlayerRightWeaponType()));
+        FindComponent<Button>("ContentArea/RightWeaponButton").SetupButtonListener(
+            () => RequestSelect("WeaponSelectWindow", false, Data.GetPlayerLeftWeaponType(), Data.GetPlayerRightWeaponType()));
+        FindComponent<Button>("ContentArea/LeftElementButton").SetupButtonListener(
+            () => RequestSelect("ElementSelectWindow", true, Data.GetPlayerLeftElement(), Data.GetPlayerRightElement()));
+        FindComponent<Button>("ContentArea/RightElementButton").SetupButtonListener(
+            () => RequestSelect("ElementSelectWindow", false, Data.GetPlayerLeftElement(), Data.GetPlayerRightElement()));
+        FindComponent<Button>("ContentArea/ConfirmButton").SetupButtonListener(OnConfirmButtonClick);
     }
 
     /// <summary>
-    /// Routes the weapon and element answers to their hands.
+    /// Routes the weapon and element answers to the hand that asked.
     /// </summary>
     protected override void PostLoad()
     {
         base.PostLoad();
-        callbackProcessor.RegisterWindowCallback("WeaponSelectWindow", OnWeaponSelectCallback);
-        callbackProcessor.RegisterWindowCallback("ElementSelectWindow", OnElementSelectCallback);
+        callbackProcessor.RegisterWindowCallback("WeaponSelectWindow", e => OnSelectCallback(e, Data.SetupPlayerLeftWeapon, Data.SetupPlayerRightWeapon));
+        callbackProcessor.RegisterWindowCallback("ElementSelectWindow", e => OnSelectCallback(e, Data.ChangeLeftElement, Data.ChangeRightElement));
     }
 
     /// <summary>
@@ -81,11 +80,10 @@ public class PlayerInitWindow : ViewWindow
     public override void UpdateViews()
     {
         base.UpdateViews();
-        DynamicDataService data = GameSystem.Instance.dynamicData;
-        leftWeaponText.text = WeaponConfig.weaponNameList[data.GetPlayerLeftWeaponType()];
-        rightWeaponText.text = WeaponConfig.weaponNameList[data.GetPlayerRightWeaponType()];
-        leftElementText.text = ElementConfig.elementLongNameList[data.GetPlayerLeftElement()];
-        rightElementText.text = ElementConfig.elementLongNameList[data.GetPlayerRightElement()];
+        leftWeaponText.text = WeaponConfig.weaponNameList[Data.GetPlayerLeftWeaponType()];
+        rightWeaponText.text = WeaponConfig.weaponNameList[Data.GetPlayerRightWeaponType()];
+        leftElementText.text = ElementConfig.elementLongNameList[Data.GetPlayerLeftElement()];
+        rightElementText.text = ElementConfig.elementLongNameList[Data.GetPlayerRightElement()];
     }
 
     /// <summary>
@@ -98,60 +96,26 @@ public class PlayerInitWindow : ViewWindow
     }
 
     /// <summary>
-    /// Opens the weapon list for one hand; the other hand's weapon is left out.
+    /// Opens a selection window for one hand: the other hand's pick is left out and this hand's
+    /// pick is marked.
     /// </summary>
-    private void RequestWeaponSelect(bool left)
+    private void RequestSelect(string windowIdentifier, bool left, int leftPick, int rightPick)
     {
-        DynamicDataService data = GameSystem.Instance.dynamicData;
         isPickLeft = left;
         var input = new Dictionary<string, object>
         {
-            { "ExcludeIndex", left ? data.GetPlayerRightWeaponType() : data.GetPlayerLeftWeaponType() },
-            { "SelectIndex", left ? data.GetPlayerLeftWeaponType() : data.GetPlayerRightWeaponType() },
+            { "ExcludeIndex", left ? rightPick : leftPick },
+            { "SelectIndex", left ? leftPick : rightPick },
         };
-        WindowService.Instance.RequestWindow("WeaponSelectWindow", identifier.TagName, input);
+        WindowService.Instance.RequestWindow(windowIdentifier, identifier.TagName, input);
     }
 
     /// <summary>
-    /// Opens the element list for one hand; the other hand's element is left out.
+    /// Keeps the returned pick for the hand that asked and shows it.
     /// </summary>
-    private void RequestElementSelect(bool left)
+    private void OnSelectCallback(EventMessage e, Action<int> pickLeft, Action<int> pickRight)
     {
-        DynamicDataService data = GameSystem.Instance.dynamicData;
-        isPickLeft = left;
-        var input = new Dictionary<string, object>
-        {
-            { "ExcludeIndex", left ? data.GetPlayerRightElement() : data.GetPlayerLeftElement() },
-            { "SelectIndex", left ? data.GetPlayerLeftElement() : data.GetPlayerRightElement() },
-        };
-        WindowService.Instance.RequestWindow("ElementSelectWindow", identifier.TagName, input);
-    }
-
-    private void OnWeaponSelectCallback(EventMessage e)
-    {
-        int type = e.GetExtra<int>("SelectIndex");
-        if (isPickLeft)
-        {
-            GameSystem.Instance.dynamicData.SetupPlayerLeftWeapon(type);
-        }
-        else
-        {
-            GameSystem.Instance.dynamicData.SetupPlayerRightWeapon(type);
-        }
-        NotifyUpdate();
-    }
-
-    private void OnElementSelectCallback(EventMessage e)
-    {
-        int element = e.GetExtra<int>("SelectIndex");
-        if (isPickLeft)
-        {
-            GameSystem.Instance.dynamicData.ChangeLeftElement(element);
-        }
-        else
-        {
-            GameSystem.Instance.dynamicData.ChangeRightElement(element);
-        }
+        (isPickLeft ? pickLeft : pickRight)(e.GetExtra<int>("SelectIndex"));
         NotifyUpdate();
     }
 

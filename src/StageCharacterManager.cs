@@ -33,21 +33,19 @@ public class StageCharacterManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Adds an enemy and returns its identifier.
+    /// Adds an enemy, known by its object's instance ID.
     /// </summary>
-    public int PutEnemyCharacter(GameObject enemy)
+    public void PutEnemyCharacter(GameObject enemy)
     {
         enemyCharacters[enemy.GetInstanceID()] = enemy;
-        return enemy.GetInstanceID();
     }
 
     /// <summary>
-    /// Adds a dummy and returns its identifier.
+    /// Adds a dummy, known by its object's instance ID.
     /// </summary>
-    public int PutDummyCharacter(GameObject dummy)
+    public void PutDummyCharacter(GameObject dummy)
     {
         dummyCharacters[dummy.GetInstanceID()] = dummy;
-        return dummy.GetInstanceID();
     }
 
     /// <summary>

@@ -1,7 +1,6 @@
 // Stand-in for the Unity engine, which is not rebuilt here: assets, Resources and asset bundles.
 using System;
 using System.Collections.Generic;
-using UnityEngine.SceneManagement;
 
 namespace UnityEngine
 {
@@ -94,12 +93,6 @@ namespace UnityEngine
 
         /// <summary>The named asset, or null (art with no entry loads as a blank placeholder).</summary>
         public T LoadAsset<T>(string name) where T : Object => AssetTable.Load<T>(name);
-
-        /// <summary>Drops the bundle.</summary>
-        public void Unload(bool unloadAllLoadedObjects)
-        {
-            isDestroyed = true;
-        }
     }
 
     /// <summary>A text file asset.</summary>
@@ -120,11 +113,6 @@ namespace UnityEngine
     {
     }
 
-    /// <summary>A 2D texture (blank here).</summary>
-    public class Texture2D : Texture
-    {
-    }
-
     /// <summary>A sprite (blank here: art is not shipped).</summary>
     public class Sprite : Object
     {
@@ -133,8 +121,6 @@ namespace UnityEngine
     /// <summary>An audio clip (blank here: audio is not shipped).</summary>
     public class AudioClip : Object
     {
-        /// <summary>Length in seconds (0 for a placeholder).</summary>
-        public float length { get; set; }
     }
 
     /// <summary>Plays an audio clip; only the playing state is kept.</summary>
@@ -150,18 +136,15 @@ namespace UnityEngine
         public float volume { get; set; } = 1f;
 
         private bool playing;
-        private float playTime;
         private int playFrame;
 
-        /// <summary>Playing since Play: until Stop when looping, else for the clip's length (at least the frame of Play).</summary>
-        public bool isPlaying => playing && (loop || Time.frameCount == playFrame
-            || Time.unscaledTime < playTime + (clip != null ? clip.length : 0f));
+        /// <summary>Playing since Play: until Stop when looping; a clip that does not loop (silent, no length here) only in the frame of Play.</summary>
+        public bool isPlaying => playing && (loop || Time.frameCount == playFrame);
 
         /// <summary>Starts playing the clip from its start.</summary>
         public void Play()
         {
             playing = true;
-            playTime = Time.unscaledTime;
             playFrame = Time.frameCount;
         }
 

@@ -37,9 +37,6 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>Whether the GameObject's tag equals the given one.</summary>
-        public bool CompareTag(string tag) => owner.tag == tag;
-
         /// <summary>First component of type T (class or interface) on the same GameObject, or null.</summary>
         public T GetComponent<T>() => owner.GetComponent<T>();
 
@@ -51,9 +48,6 @@ namespace UnityEngine
 
         /// <summary>First component of type T on the GameObject or its descendants.</summary>
         public T GetComponentInChildren<T>(bool includeInactive = false) => owner.GetComponentInChildren<T>(includeInactive);
-
-        /// <summary>Every component of type T on the GameObject and its descendants.</summary>
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false) => owner.GetComponentsInChildren<T>(includeInactive);
 
         /// <summary>First component of type T on the GameObject or its ancestors.</summary>
         public T GetComponentInParent<T>() => owner.GetComponentInParent<T>();
@@ -78,9 +72,6 @@ namespace UnityEngine
                 EngineLoop.EnabledChanged(this);
             }
         }
-
-        /// <summary>Enabled and on an object active in the hierarchy.</summary>
-        public bool isActiveAndEnabled => enabledFlag && owner != null && owner.activeInHierarchy;
     }
 
     /// <summary>Base of scripts: receives Awake, OnEnable, Start, Update, OnDisable and OnDestroy, and runs coroutines.</summary>
@@ -103,15 +94,6 @@ namespace UnityEngine
             coroutines.Add(c);
             c.Advance();
             return c;
-        }
-
-        /// <summary>Stops a coroutine started by this behaviour.</summary>
-        public void StopCoroutine(Coroutine routine)
-        {
-            if (routine != null)
-            {
-                routine.Stop();
-            }
         }
 
         /// <summary>Stops every coroutine of this behaviour, nested ones included.</summary>

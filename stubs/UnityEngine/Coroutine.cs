@@ -21,18 +21,6 @@ namespace UnityEngine
         }
     }
 
-    /// <summary>Waits the given seconds of unscaled time.</summary>
-    public sealed class WaitForSecondsRealtime : YieldInstruction
-    {
-        internal readonly float seconds;
-
-        /// <summary>Waits the given seconds of unscaled time.</summary>
-        public WaitForSecondsRealtime(float seconds)
-        {
-            this.seconds = seconds;
-        }
-    }
-
     /// <summary>A running coroutine; yielding it waits until it finishes.</summary>
     public sealed class Coroutine : YieldInstruction
     {
@@ -68,8 +56,6 @@ namespace UnityEngine
             {
                 case WaitForSeconds _:
                     return Time.time >= resumeTime;
-                case WaitForSecondsRealtime _:
-                    return Time.unscaledTime >= resumeTime;
                 case Coroutine c:
                     return c.isDone;
                 case AsyncOperation op:
@@ -119,10 +105,6 @@ namespace UnityEngine
                 if (y is WaitForSeconds ws)
                 {
                     resumeTime = Time.time + ws.seconds;
-                }
-                else if (y is WaitForSecondsRealtime wr)
-                {
-                    resumeTime = Time.unscaledTime + wr.seconds;
                 }
                 return;
             }

@@ -18,7 +18,7 @@ namespace UnityEngine
     {
         internal static readonly List<GameObject> objects = new List<GameObject>();
         internal static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
-        private static readonly List<(Object target, float time)> pendingDestroys = new List<(Object, float)>();
+        private static readonly List<Object> pendingDestroys = new List<Object>();
         private static readonly Dictionary<(Type, string), MethodInfo> messageCache = new Dictionary<(Type, string), MethodInfo>();
 
         /// <summary>
@@ -48,13 +48,11 @@ namespace UnityEngine
                     }
                 }
             }
-            foreach ((Object target, float time) entry in pendingDestroys.ToArray())
+            while (pendingDestroys.Count > 0)
             {
-                if (entry.time <= Time.time)
-                {
-                    pendingDestroys.Remove(entry);
-                    DestroyNow(entry.target);
-                }
+                Object target = pendingDestroys[0];
+                pendingDestroys.RemoveAt(0);
+                DestroyNow(target);
             }
         }
 
@@ -195,12 +193,12 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>Queues a destroy for the end of the frame (after delay seconds of scaled time).</summary>
-        internal static void QueueDestroy(Object obj, float delay = 0f)
+        /// <summary>Queues a destroy for the end of the frame.</summary>
+        internal static void QueueDestroy(Object obj)
         {
             if (!ReferenceEquals(obj, null))
             {
-                pendingDestroys.Add((obj, Time.time + delay));
+                pendingDestroys.Add(obj);
             }
         }
 

@@ -6,27 +6,22 @@ namespace UnityEngine.EventSystems
     {
     }
 
-    /// <summary>Base of the event handler interfaces.</summary>
-    public interface IEventSystemHandler
-    {
-    }
-
     /// <summary>Receives pointer presses.</summary>
-    public interface IPointerDownHandler : IEventSystemHandler
+    public interface IPointerDownHandler
     {
         /// <summary>Called when a pointer is pressed on the object.</summary>
         void OnPointerDown(PointerEventData eventData);
     }
 
     /// <summary>Receives pointer releases.</summary>
-    public interface IPointerUpHandler : IEventSystemHandler
+    public interface IPointerUpHandler
     {
         /// <summary>Called when a pointer pressed on the object is released.</summary>
         void OnPointerUp(PointerEventData eventData);
     }
 
     /// <summary>Receives drags.</summary>
-    public interface IDragHandler : IEventSystemHandler
+    public interface IDragHandler
     {
         /// <summary>Called while a pointer pressed on the object moves.</summary>
         void OnDrag(PointerEventData eventData);

@@ -22,9 +22,6 @@ namespace UnityEngine.Events
         /// <summary>Adds a listener.</summary>
         public void AddListener(UnityAction call) => listeners.Add(call);
 
-        /// <summary>Removes a listener.</summary>
-        public void RemoveListener(UnityAction call) => listeners.Remove(call);
-
         /// <summary>Removes every listener.</summary>
         public void RemoveAllListeners() => listeners.Clear();
 
@@ -45,9 +42,6 @@ namespace UnityEngine.Events
 
         /// <summary>Adds a listener.</summary>
         public void AddListener(UnityAction<T0> call) => listeners.Add(call);
-
-        /// <summary>Removes a listener.</summary>
-        public void RemoveListener(UnityAction<T0> call) => listeners.Remove(call);
 
         /// <summary>Removes every listener.</summary>
         public void RemoveAllListeners() => listeners.Clear();

@@ -77,9 +77,6 @@ namespace UnityEngine
         /// <summary>The scene the object belongs to.</summary>
         public Scene scene => new Scene(sceneData);
 
-        /// <summary>Whether the tag equals the given one.</summary>
-        public bool CompareTag(string tag) => this.tag == tag;
-
         /// <summary>Activates or deactivates; sends Awake/OnEnable or OnDisable to the affected behaviours.</summary>
         public void SetActive(bool value)
         {
@@ -189,7 +186,7 @@ namespace UnityEngine
         }
 
         /// <summary>Every component of type T on this object and its descendants, depth first.</summary>
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false)
+        internal T[] GetComponentsInChildren<T>(bool includeInactive)
         {
             List<T> found = new List<T>();
             foreach (GameObject g in Subtree())

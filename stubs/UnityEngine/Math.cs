@@ -24,17 +24,13 @@ namespace UnityEngine
         public static Vector2 one => new Vector2(1f, 1f);
         /// <summary>(1, 0).</summary>
         public static Vector2 right => new Vector2(1f, 0f);
-        /// <summary>(-1, 0).</summary>
-        public static Vector2 left => new Vector2(-1f, 0f);
         /// <summary>(0, 1).</summary>
         public static Vector2 up => new Vector2(0f, 1f);
-        /// <summary>(0, -1).</summary>
-        public static Vector2 down => new Vector2(0f, -1f);
 
         /// <summary>Length of the vector.</summary>
         public float magnitude => (float)Math.Sqrt(x * x + y * y);
         /// <summary>Squared length.</summary>
-        public float sqrMagnitude => x * x + y * y;
+        internal float sqrMagnitude => x * x + y * y;
 
         /// <summary>Unit vector in the same direction, or zero when too short.</summary>
         public Vector2 normalized
@@ -48,8 +44,6 @@ namespace UnityEngine
 
         /// <summary>Dot product.</summary>
         public static float Dot(Vector2 a, Vector2 b) => a.x * b.x + a.y * b.y;
-        /// <summary>Distance between two points.</summary>
-        public static float Distance(Vector2 a, Vector2 b) => (a - b).magnitude;
         /// <summary>Linear interpolation with t clamped to [0, 1].</summary>
         public static Vector2 Lerp(Vector2 a, Vector2 b, float t)
         {
@@ -65,10 +59,6 @@ namespace UnityEngine
         public static Vector2 operator -(Vector2 a) => new Vector2(-a.x, -a.y);
         /// <summary>Scaling.</summary>
         public static Vector2 operator *(Vector2 a, float d) => new Vector2(a.x * d, a.y * d);
-        /// <summary>Scaling.</summary>
-        public static Vector2 operator *(float d, Vector2 a) => new Vector2(a.x * d, a.y * d);
-        /// <summary>Division.</summary>
-        public static Vector2 operator /(Vector2 a, float d) => new Vector2(a.x / d, a.y / d);
         /// <summary>Approximate equality, as Unity compares vectors.</summary>
         public static bool operator ==(Vector2 a, Vector2 b) => (a - b).sqrMagnitude < 9.99999944E-11f;
         /// <summary>Approximate inequality.</summary>
@@ -139,33 +129,21 @@ namespace UnityEngine
             this.z = z;
         }
 
-        /// <summary>Creates a vector with z = 0.</summary>
-        public Vector3(float x, float y)
-        {
-            this.x = x;
-            this.y = y;
-            z = 0f;
-        }
-
         /// <summary>(0, 0, 0).</summary>
         public static Vector3 zero => new Vector3(0f, 0f, 0f);
         /// <summary>(1, 1, 1).</summary>
         public static Vector3 one => new Vector3(1f, 1f, 1f);
         /// <summary>(1, 0, 0).</summary>
         public static Vector3 right => new Vector3(1f, 0f, 0f);
-        /// <summary>(-1, 0, 0).</summary>
-        public static Vector3 left => new Vector3(-1f, 0f, 0f);
         /// <summary>(0, 1, 0).</summary>
-        public static Vector3 up => new Vector3(0f, 1f, 0f);
-        /// <summary>(0, -1, 0).</summary>
-        public static Vector3 down => new Vector3(0f, -1f, 0f);
+        internal static Vector3 up => new Vector3(0f, 1f, 0f);
         /// <summary>(0, 0, 1).</summary>
-        public static Vector3 forward => new Vector3(0f, 0f, 1f);
+        internal static Vector3 forward => new Vector3(0f, 0f, 1f);
 
         /// <summary>Length of the vector.</summary>
         public float magnitude => (float)Math.Sqrt(x * x + y * y + z * z);
         /// <summary>Squared length.</summary>
-        public float sqrMagnitude => x * x + y * y + z * z;
+        internal float sqrMagnitude => x * x + y * y + z * z;
 
         /// <summary>Unit vector in the same direction, or zero when too short.</summary>
         public Vector3 normalized
@@ -178,14 +156,12 @@ namespace UnityEngine
         }
 
         /// <summary>Dot product.</summary>
-        public static float Dot(Vector3 a, Vector3 b) => a.x * b.x + a.y * b.y + a.z * b.z;
+        internal static float Dot(Vector3 a, Vector3 b) => a.x * b.x + a.y * b.y + a.z * b.z;
         /// <summary>Cross product.</summary>
-        public static Vector3 Cross(Vector3 a, Vector3 b)
+        internal static Vector3 Cross(Vector3 a, Vector3 b)
             => new Vector3(a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x);
-        /// <summary>Distance between two points.</summary>
-        public static float Distance(Vector3 a, Vector3 b) => (a - b).magnitude;
         /// <summary>Component-wise product.</summary>
-        public static Vector3 Scale(Vector3 a, Vector3 b) => new Vector3(a.x * b.x, a.y * b.y, a.z * b.z);
+        internal static Vector3 Scale(Vector3 a, Vector3 b) => new Vector3(a.x * b.x, a.y * b.y, a.z * b.z);
         /// <summary>Linear interpolation with t clamped to [0, 1].</summary>
         public static Vector3 Lerp(Vector3 a, Vector3 b, float t)
         {
@@ -201,10 +177,6 @@ namespace UnityEngine
         public static Vector3 operator -(Vector3 a) => new Vector3(-a.x, -a.y, -a.z);
         /// <summary>Scaling.</summary>
         public static Vector3 operator *(Vector3 a, float d) => new Vector3(a.x * d, a.y * d, a.z * d);
-        /// <summary>Scaling.</summary>
-        public static Vector3 operator *(float d, Vector3 a) => new Vector3(a.x * d, a.y * d, a.z * d);
-        /// <summary>Division.</summary>
-        public static Vector3 operator /(Vector3 a, float d) => new Vector3(a.x / d, a.y / d, a.z / d);
         /// <summary>Approximate equality, as Unity compares vectors.</summary>
         public static bool operator ==(Vector3 a, Vector3 b) => (a - b).sqrMagnitude < 9.99999944E-11f;
         /// <summary>Approximate inequality.</summary>
@@ -221,7 +193,7 @@ namespace UnityEngine
     }
 
     /// <summary>Rotation as a unit quaternion; Euler angles in degrees, applied Z, then X, then Y as in Unity.</summary>
-    public struct Quaternion
+    internal struct Quaternion
     {
         /// <summary>X component.</summary>
         public float x;
@@ -376,8 +348,6 @@ namespace UnityEngine
         public static Color gray => new Color(0.5f, 0.5f, 0.5f, 1f);
         /// <summary>Opaque green.</summary>
         public static Color green => new Color(0f, 1f, 0f, 1f);
-        /// <summary>Opaque red.</summary>
-        public static Color red => new Color(1f, 0f, 0f, 1f);
         /// <summary>Transparent black.</summary>
         public static Color clear => new Color(0f, 0f, 0f, 0f);
 
@@ -431,17 +401,6 @@ namespace UnityEngine
         public float yMin => y;
         /// <summary>Top edge.</summary>
         public float yMax => y + height;
-        /// <summary>Minimum corner.</summary>
-        public Vector2 min => new Vector2(x, y);
-        /// <summary>Maximum corner.</summary>
-        public Vector2 max => new Vector2(x + width, y + height);
-        /// <summary>Size.</summary>
-        public Vector2 size => new Vector2(width, height);
-        /// <summary>Centre point.</summary>
-        public Vector2 center => new Vector2(x + width / 2f, y + height / 2f);
-
-        /// <summary>Whether the point lies inside.</summary>
-        public bool Contains(Vector2 p) => p.x >= x && p.x < x + width && p.y >= y && p.y < y + height;
     }
 
     /// <summary>Padding of a layout group, in whole pixels.</summary>
@@ -469,22 +428,13 @@ namespace UnityEngine
             this.top = top;
             this.bottom = bottom;
         }
-
-        /// <summary>left + right.</summary>
-        public int horizontal => left + right;
-        /// <summary>top + bottom.</summary>
-        public int vertical => top + bottom;
     }
 
     /// <summary>Float helpers.</summary>
     public static class Mathf
     {
-        /// <summary>Pi.</summary>
-        public const float PI = (float)Math.PI;
         /// <summary>Degrees per radian.</summary>
-        public const float Rad2Deg = 57.29578f;
-        /// <summary>Radians per degree.</summary>
-        public const float Deg2Rad = PI / 180f;
+        internal const float Rad2Deg = 57.29578f;
 
         /// <summary>Linear interpolation with t clamped to [0, 1].</summary>
         public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
@@ -498,36 +448,11 @@ namespace UnityEngine
         public static int Min(int a, int b) => a < b ? a : b;
         /// <summary>Larger of two ints.</summary>
         public static int Max(int a, int b) => a > b ? a : b;
-        /// <summary>Smaller of two floats.</summary>
-        public static float Min(float a, float b) => a < b ? a : b;
         /// <summary>Larger of two floats.</summary>
         public static float Max(float a, float b) => a > b ? a : b;
         /// <summary>Absolute value.</summary>
         public static float Abs(float v) => Math.Abs(v);
-        /// <summary>Absolute value.</summary>
-        public static int Abs(int v) => Math.Abs(v);
-        /// <summary>Square root.</summary>
-        public static float Sqrt(float v) => (float)Math.Sqrt(v);
-        /// <summary>Sign: 1 for zero or positive, -1 for negative.</summary>
-        public static float Sign(float v) => v >= 0f ? 1f : -1f;
-        /// <summary>Arc tangent of y/x in radians.</summary>
-        public static float Atan2(float y, float x) => (float)Math.Atan2(y, x);
-        /// <summary>Sine.</summary>
-        public static float Sin(float v) => (float)Math.Sin(v);
-        /// <summary>Cosine.</summary>
-        public static float Cos(float v) => (float)Math.Cos(v);
-        /// <summary>Power.</summary>
-        public static float Pow(float f, float p) => (float)Math.Pow(f, p);
-        /// <summary>Base-10 logarithm.</summary>
-        public static float Log10(float v) => (float)Math.Log10(v);
-        /// <summary>Largest int not above v.</summary>
-        public static int FloorToInt(float v) => (int)Math.Floor(v);
         /// <summary>Smallest int not below v.</summary>
         public static int CeilToInt(float v) => (int)Math.Ceiling(v);
-        /// <summary>Nearest int (ties to even, as Unity).</summary>
-        public static int RoundToInt(float v) => (int)Math.Round(v);
-        /// <summary>Whether two floats are nearly equal.</summary>
-        public static bool Approximately(float a, float b)
-            => Math.Abs(b - a) < Math.Max(1e-6f * Math.Max(Math.Abs(a), Math.Abs(b)), float.Epsilon * 8f);
     }
 }

@@ -1,8 +1,8 @@
 // Stand-in for the Unity engine, which is not rebuilt here: the base of every engine object.
 using System;
 using System.Collections.Generic;
-using UnityEngine.SceneManagement;
 using System.Reflection;
+using UnityEngine.SceneManagement;
 
 namespace UnityEngine
 {
@@ -73,18 +73,6 @@ namespace UnityEngine
             EngineLoop.QueueDestroy(obj);
         }
 
-        /// <summary>Destroys the object at the end of the frame after t seconds of scaled time.</summary>
-        public static void Destroy(Object obj, float t)
-        {
-            EngineLoop.QueueDestroy(obj, t);
-        }
-
-        /// <summary>Destroys the object now.</summary>
-        public static void DestroyImmediate(Object obj)
-        {
-            EngineLoop.DestroyNow(obj);
-        }
-
         /// <summary>Keeps a root object (or a root object's component) alive across scene loads; as in Unity, other objects only get a warning.</summary>
         public static void DontDestroyOnLoad(Object target)
         {
@@ -103,31 +91,7 @@ namespace UnityEngine
         /// <summary>Copies a GameObject (with its hierarchy) or a component's GameObject.</summary>
         public static T Instantiate<T>(T original) where T : Object
         {
-            return (T)Cloner.Clone(original, null);
-        }
-
-        /// <summary>Copies the original under a parent, keeping its local transform values.</summary>
-        public static T Instantiate<T>(T original, Transform parent) where T : Object
-        {
-            return (T)Cloner.Clone(original, parent);
-        }
-
-        /// <summary>Copies the original at a world position and rotation.</summary>
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
-        {
-            return Instantiate(original, position, rotation, null);
-        }
-
-        /// <summary>Copies the original under a parent at a world position and rotation.</summary>
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
-        {
-            return (T)Cloner.Clone(original, parent, position, rotation);
-        }
-
-        /// <summary>Copies an engine object.</summary>
-        public static Object Instantiate(Object original)
-        {
-            return Cloner.Clone(original, null);
+            return (T)Cloner.Clone(original);
         }
     }
 
@@ -162,7 +126,7 @@ namespace UnityEngine
         private static readonly object Skip = new object();
 
         /// <summary>Copies the original's GameObject hierarchy and returns the copy matching original.</summary>
-        internal static Object Clone(Object original, Transform parent, Vector3? position = null, Quaternion? rotation = null)
+        internal static Object Clone(Object original)
         {
             GameObject source = original as GameObject ?? (original as Component)?.gameObject;
             Dictionary<Object, Object> map = new Dictionary<Object, Object>();
@@ -185,15 +149,6 @@ namespace UnityEngine
             foreach (GameObject g in root.Subtree())
             {
                 g.isAsset = false;
-            }
-            if (parent != null)
-            {
-                root.transform.SetParent(parent, false);
-            }
-            if (position.HasValue)
-            {
-                root.transform.position = position.Value;
-                root.transform.rotation = rotation.Value;
             }
             EngineLoop.Activate(root);
             return map[original];

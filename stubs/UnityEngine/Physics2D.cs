@@ -15,18 +15,8 @@ namespace UnityEngine
 
         private int mask;
 
-        /// <summary>The mask bits.</summary>
-        public int value
-        {
-            get => mask;
-            set => mask = value;
-        }
-
         /// <summary>Index of a named layer, or -1.</summary>
         public static int NameToLayer(string layerName) => Array.IndexOf(layerNames, layerName);
-
-        /// <summary>Name of a layer index, or "".</summary>
-        public static string LayerToName(int layer) => layer >= 0 && layer < layerNames.Length ? layerNames[layer] : "";
 
         /// <summary>Mask with the bits of the named layers.</summary>
         public static int GetMask(params string[] layerNames)
@@ -53,14 +43,8 @@ namespace UnityEngine
     /// <summary>A 2D collider.</summary>
     public class Collider2D : Behaviour
     {
-        /// <summary>Offset of the shape from the transform position.</summary>
-        public Vector2 offset { get; set; }
-
-        /// <summary>Whether the collider only reports overlaps.</summary>
-        public bool isTrigger { get; set; }
-
-        /// <summary>Centre of the shape in world space.</summary>
-        internal Vector2 Center => (Vector2)transform.position + offset;
+        /// <summary>Centre of the shape in world space (the transform position).</summary>
+        internal Vector2 Center => transform.position;
 
         /// <summary>Radius of the shape in world units.</summary>
         internal virtual float WorldRadius => 0f;
@@ -88,18 +72,12 @@ namespace UnityEngine
         /// <summary>Whether the body takes part in physics (its colliders are found by queries).</summary>
         public bool simulated { get; set; } = true;
 
-        /// <summary>Velocity in units per second (kept, not integrated).</summary>
-        public Vector2 velocity { get; set; }
-
         /// <summary>World position of the body (its transform's x/y).</summary>
         public Vector2 position
         {
             get => transform.position;
             set => transform.position = new Vector3(value.x, value.y, transform.position.z);
         }
-
-        /// <summary>Moves the body to the position.</summary>
-        public void MovePosition(Vector2 position) => this.position = position;
     }
 
     /// <summary>Result of a cast; converts to false when nothing was hit.</summary>

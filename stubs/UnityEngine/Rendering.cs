@@ -6,32 +6,11 @@ namespace UnityEngine
     /// <summary>A camera; only its transform is used (the screen maps 1:1 to world x/y).</summary>
     public class Camera : Behaviour
     {
-        /// <summary>The first enabled camera tagged "MainCamera", or null.</summary>
-        public static Camera main
-        {
-            get
-            {
-                foreach (GameObject g in EngineLoop.objects)
-                {
-                    if (g.tag == "MainCamera" && g.activeInHierarchy && !g.isAsset)
-                    {
-                        Camera c = g.GetComponent<Camera>();
-                        if (c != null && c.enabled)
-                        {
-                            return c;
-                        }
-                    }
-                }
-                return null;
-            }
-        }
     }
 
     /// <summary>Base of renderers.</summary>
     public class Renderer : Component
     {
-        /// <summary>Whether the renderer draws.</summary>
-        public bool enabled { get; set; } = true;
     }
 
     /// <summary>Draws a sprite; holds its values.</summary>
@@ -61,29 +40,8 @@ namespace UnityEngine
         /// <summary>Sets a bool parameter.</summary>
         public void SetBool(int id, bool value) => parameters[id] = value;
 
-        /// <summary>Sets a bool parameter.</summary>
-        public void SetBool(string name, bool value) => SetBool(StringToHash(name), value);
-
         /// <summary>Reads a bool parameter.</summary>
         public bool GetBool(int id) => parameters.TryGetValue(id, out object v) && v is bool b && b;
-
-        /// <summary>Sets a float parameter.</summary>
-        public void SetFloat(int id, float value) => parameters[id] = value;
-
-        /// <summary>Reads a float parameter.</summary>
-        public float GetFloat(int id) => parameters.TryGetValue(id, out object v) && v is float f ? f : 0f;
-
-        /// <summary>Sets an int parameter.</summary>
-        public void SetInteger(int id, int value) => parameters[id] = value;
-
-        /// <summary>Reads an int parameter.</summary>
-        public int GetInteger(int id) => parameters.TryGetValue(id, out object v) && v is int i ? i : 0;
-
-        /// <summary>Sets a trigger.</summary>
-        public void SetTrigger(int id) => parameters[id] = true;
-
-        /// <summary>Clears a trigger.</summary>
-        public void ResetTrigger(int id) => parameters.Remove(id);
     }
 
     /// <summary>Alpha and interaction of a UI group; holds its values.</summary>

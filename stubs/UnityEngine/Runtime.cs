@@ -87,9 +87,6 @@ namespace UnityEngine
         /// <summary>Value of an axis, 0 unless the host set it.</summary>
         public static float GetAxisRaw(string axisName) => axes.TryGetValue(axisName, out float v) ? v : 0f;
 
-        /// <summary>Value of an axis (no smoothing here), 0 unless the host set it.</summary>
-        public static float GetAxis(string axisName) => GetAxisRaw(axisName);
-
         /// <summary>Whether the button is held.</summary>
         public static bool GetButton(string buttonName) => buttons.TryGetValue(buttonName, out bool v) && v;
 
@@ -137,7 +134,7 @@ namespace UnityEngine
         public static void LogError(object message) => Write("Error: ", message);
 
         /// <summary>Logs an exception.</summary>
-        public static void LogException(Exception exception) => Write("Exception: ", exception);
+        internal static void LogException(Exception exception) => Write("Exception: ", exception);
 
         private static void Write(string prefix, object message)
         {

@@ -19,14 +19,10 @@ namespace UnityEngine
         /// <summary>0 when requested, 0.9 once loaded, 1 when activated.</summary>
         public float progress { get; internal set; }
 
-        /// <summary>Raised when the operation finishes.</summary>
-        public event Action<AsyncOperation> completed;
-
         internal void Complete()
         {
             isDone = true;
             progress = 1f;
-            completed?.Invoke(this);
         }
     }
 }
@@ -37,9 +33,7 @@ namespace UnityEngine.SceneManagement
     public enum LoadSceneMode
     {
         /// <summary>Replaces the open scenes.</summary>
-        Single = 0,
-        /// <summary>Adds to the open scenes.</summary>
-        Additive = 1
+        Single = 0
     }
 
     /// <summary>A handle to a loaded scene.</summary>
@@ -57,9 +51,6 @@ namespace UnityEngine.SceneManagement
 
         /// <summary>Whether the scene is loaded.</summary>
         public bool isLoaded => data != null && data.loaded;
-
-        /// <summary>Whether this handle refers to a scene.</summary>
-        public bool IsValid() => data != null;
 
         /// <summary>The root objects of the scene, in creation order.</summary>
         public GameObject[] GetRootGameObjects()

@@ -1,11 +1,10 @@
 // Stand-in for the Unity engine, which is not rebuilt here: Transform and RectTransform.
-using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
     /// <summary>Position, rotation and scale of an object, and its place in the hierarchy.</summary>
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         internal Transform parentTransform;
         internal readonly List<Transform> children = new List<Transform>();
@@ -44,37 +43,25 @@ namespace UnityEngine
         /// <summary>Child at the given index.</summary>
         public Transform GetChild(int index) => children[index];
 
-        /// <summary>Index among the parent's children.</summary>
-        public int GetSiblingIndex() => parentTransform != null ? parentTransform.children.IndexOf(this) : 0;
-
-        /// <summary>Moves to the given index among the parent's children.</summary>
-        public void SetSiblingIndex(int index)
+        /// <summary>Moves to the end of the parent's children.</summary>
+        public void SetAsLastSibling()
         {
-            if (parentTransform != null)
-            {
-                parentTransform.children.Remove(this);
-                parentTransform.children.Insert(Mathf.Clamp(index, 0, parentTransform.children.Count), this);
-            }
+            parentTransform?.children.Remove(this);
+            parentTransform?.children.Add(this);
         }
 
-        /// <summary>Moves to the end of the parent's children.</summary>
-        public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
-
         /// <summary>Moves to the start of the parent's children.</summary>
-        public void SetAsFirstSibling() => SetSiblingIndex(0);
+        public void SetAsFirstSibling()
+        {
+            parentTransform?.children.Remove(this);
+            parentTransform?.children.Insert(0, this);
+        }
 
         /// <summary>Position relative to the parent.</summary>
         public Vector3 localPosition
         {
             get => localPos;
             set => localPos = value;
-        }
-
-        /// <summary>Rotation relative to the parent.</summary>
-        public Quaternion localRotation
-        {
-            get => localRot;
-            set => localRot = value;
         }
 
         /// <summary>Scale relative to the parent.</summary>
@@ -92,21 +79,14 @@ namespace UnityEngine
         }
 
         /// <summary>World rotation.</summary>
-        public Quaternion rotation
+        internal Quaternion rotation
         {
             get => parentTransform != null ? parentTransform.rotation * localRot : localRot;
             set => localRot = parentTransform != null ? Quaternion.Inverse(parentTransform.rotation) * value : value;
         }
 
-        /// <summary>World rotation as Euler angles in degrees.</summary>
-        public Vector3 eulerAngles
-        {
-            get => rotation.eulerAngles;
-            set => rotation = Quaternion.Euler(value);
-        }
-
         /// <summary>World scale (component-wise product of the scales up the chain).</summary>
-        public Vector3 lossyScale => parentTransform != null ? Vector3.Scale(parentTransform.lossyScale, localScl) : localScl;
+        internal Vector3 lossyScale => parentTransform != null ? Vector3.Scale(parentTransform.lossyScale, localScl) : localScl;
 
         /// <summary>World position.</summary>
         public Vector3 position
@@ -122,26 +102,16 @@ namespace UnityEngine
             set => rotation = Quaternion.FromToRotation(Vector3.right, value);
         }
 
-        /// <summary>World direction of the local y axis; setting it rotates the object.</summary>
-        public Vector3 up
-        {
-            get => rotation * Vector3.up;
-            set => rotation = Quaternion.FromToRotation(Vector3.up, value);
-        }
-
         /// <summary>Local point to world space.</summary>
-        public Vector3 TransformPoint(Vector3 p) => position + rotation * Vector3.Scale(lossyScale, p);
+        internal Vector3 TransformPoint(Vector3 p) => position + rotation * Vector3.Scale(lossyScale, p);
 
         /// <summary>World point to local space.</summary>
-        public Vector3 InverseTransformPoint(Vector3 p)
+        internal Vector3 InverseTransformPoint(Vector3 p)
         {
             Vector3 v = Quaternion.Inverse(rotation) * (p - position);
             Vector3 s = lossyScale;
             return new Vector3(s.x != 0f ? v.x / s.x : 0f, s.y != 0f ? v.y / s.y : 0f, s.z != 0f ? v.z / s.z : 0f);
         }
-
-        /// <summary>Moves by a world offset.</summary>
-        public void Translate(Vector3 offset) => position += offset;
 
         /// <summary>Sets the parent, keeping the world position.</summary>
         public void SetParent(Transform parent) => SetParent(parent, true);
@@ -211,22 +181,6 @@ namespace UnityEngine
             return t;
         }
 
-        /// <summary>Whether this is parent or one of its descendants.</summary>
-        public bool IsChildOf(Transform parent)
-        {
-            for (Transform t = this; t != null; t = t.parentTransform)
-            {
-                if (t == parent)
-                {
-                    return true;
-                }
-            }
-            return false;
-        }
-
-        /// <summary>Enumerates the children.</summary>
-        public IEnumerator GetEnumerator() => children.ToArray().GetEnumerator();
-
         /// <summary>Copies local values into another transform.</summary>
         internal virtual void CopyValuesTo(Transform other)
         {
@@ -256,15 +210,6 @@ namespace UnityEngine
     /// <summary>A Transform of a UI element: anchors, pivot, size and anchored position.</summary>
     public sealed class RectTransform : Transform
     {
-        /// <summary>Axis of SetSizeWithCurrentAnchors.</summary>
-        public enum Axis
-        {
-            /// <summary>Width.</summary>
-            Horizontal = 0,
-            /// <summary>Height.</summary>
-            Vertical = 1
-        }
-
         internal RectTransform()
         {
         }
@@ -306,27 +251,6 @@ namespace UnityEngine
                 }
                 return new Rect(-pivot.x * size.x, -pivot.y * size.y, size.x, size.y);
             }
-        }
-
-        /// <summary>Sets the width or height, keeping the anchors.</summary>
-        public void SetSizeWithCurrentAnchors(Axis axis, float size)
-        {
-            Vector2 span = Vector2.zero;
-            if (parentTransform is RectTransform p)
-            {
-                Rect pr = p.rect;
-                span = new Vector2((anchorMax.x - anchorMin.x) * pr.width, (anchorMax.y - anchorMin.y) * pr.height);
-            }
-            Vector2 d = sizeDelta;
-            if (axis == Axis.Horizontal)
-            {
-                d.x = size - span.x;
-            }
-            else
-            {
-                d.y = size - span.y;
-            }
-            sizeDelta = d;
         }
 
         /// <summary>Point in the parent's space that the anchored position is measured from.</summary>

@@ -32,9 +32,6 @@ namespace UnityEngine.UI
     {
         /// <summary>Tint colour.</summary>
         public Color color { get; set; } = Color.white;
-
-        /// <summary>The element's RectTransform.</summary>
-        public RectTransform rectTransform => transform as RectTransform;
     }
 
     /// <summary>A graphic that a mask can clip.</summary>
@@ -197,7 +194,7 @@ namespace UnityEngine.UI
         }
 
         /// <summary>Shows the chosen option's label in captionText.</summary>
-        public void RefreshShownValue()
+        private void RefreshShownValue()
         {
             if (captionText != null && selected >= 0 && selected < options.Count)
             {
@@ -209,11 +206,6 @@ namespace UnityEngine.UI
     /// <summary>A scroll view: content moves inside the viewport.</summary>
     public class ScrollRect : UIBehaviour
     {
-        /// <summary>Event of a scroll, with the normalized position.</summary>
-        public class ScrollRectEvent : UnityEvent<Vector2>
-        {
-        }
-
         /// <summary>The scrolled content.</summary>
         public RectTransform content { get; set; }
 
@@ -225,52 +217,6 @@ namespace UnityEngine.UI
 
         /// <summary>Whether it scrolls vertically.</summary>
         public bool vertical { get; set; } = true;
-
-        /// <summary>Raised when the position changes.</summary>
-        public ScrollRectEvent onValueChanged { get; set; } = new ScrollRectEvent();
-
-        /// <summary>Horizontal position: 0 shows the left edge, 1 the right edge.</summary>
-        public float horizontalNormalizedPosition
-        {
-            get
-            {
-                float hidden = content.rect.width - viewport.rect.width;
-                return hidden > 0f ? -content.anchoredPosition.x / hidden : 0f;
-            }
-            set
-            {
-                float hidden = Mathf.Max(content.rect.width - viewport.rect.width, 0f);
-                content.anchoredPosition = new Vector2(-value * hidden, content.anchoredPosition.y);
-                onValueChanged.Invoke(normalizedPosition);
-            }
-        }
-
-        /// <summary>Vertical position: 1 shows the top edge, 0 the bottom edge.</summary>
-        public float verticalNormalizedPosition
-        {
-            get
-            {
-                float hidden = content.rect.height - viewport.rect.height;
-                return hidden > 0f ? 1f - content.anchoredPosition.y / hidden : 1f;
-            }
-            set
-            {
-                float hidden = Mathf.Max(content.rect.height - viewport.rect.height, 0f);
-                content.anchoredPosition = new Vector2(content.anchoredPosition.x, (1f - value) * hidden);
-                onValueChanged.Invoke(normalizedPosition);
-            }
-        }
-
-        /// <summary>Both positions.</summary>
-        public Vector2 normalizedPosition
-        {
-            get => new Vector2(horizontalNormalizedPosition, verticalNormalizedPosition);
-            set
-            {
-                horizontalNormalizedPosition = value.x;
-                verticalNormalizedPosition = value.y;
-            }
-        }
     }
 
     /// <summary>Base of the layout groups.</summary>

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Reflection;
 using SeldaDex.Basics;
 using SeldaDex.Services.Broadcast;
 using SeldaDex.Services.Events;
@@ -165,7 +166,8 @@ public class ListViewTests
         {
             content.localPosition = new Vector3(x, y, 0f);
         }
-        Assert.Equal(first, view.CurrentPosition);
+        // GetCurrentPosition is the views' own (protected) report of the first visible item.
+        Assert.Equal(first, viewType.GetMethod("GetCurrentPosition", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(view, null));
     }
 
     [Fact]

@@ -14,16 +14,19 @@ public class LocalizationTests
     {
         EngineLoop.Reset();
         BetterStreamingAssets.Initialize();
+        // The manager loads its layer in Start; held back so that a text registers and is destroyed first.
         LocalizationManager manager = new GameObject("LocalizationManager").AddComponent<LocalizationManager>();
-        GameObject label = new GameObject("Label", typeof(Text));
-        LocalizationText text = label.AddComponent<LocalizationText>();
+        manager.enabled = false;
+        GameObject gone = new GameObject("Gone", typeof(Text));
+        LocalizationText goneText = gone.AddComponent<LocalizationText>();
+        EngineLoop.Step();
+        Object.Destroy(gone);
+        EngineLoop.Step();
+
+        manager.enabled = true;
+        LocalizationText text = new GameObject("Label", typeof(Text)).AddComponent<LocalizationText>();
         EngineLoop.Step();
         Assert.Equal("默认", text.text);
-
-        Object.Destroy(label);
-        EngineLoop.Step();
-        text.text = "gone";
-        manager.LoadLayer("zh-CN");
-        Assert.Equal("gone", text.text);
+        Assert.Equal("", goneText.text);
     }
 }

@@ -217,6 +217,9 @@ public class MenuTheaterTests
         music[2].isOn = true;
         effect[1].isOn = true;
         Assert.False(music[4].isOn);
+        // The grade that is on cannot be switched off by itself.
+        music[2].isOn = false;
+        Assert.True(music[2].isOn);
         Assert.Equal(0.5f, Channel("GameBGM").volume, 3);
         Assert.Equal(0.25f, Channel("GameSFX").volume, 3);
 
@@ -350,7 +353,7 @@ public class MenuTheaterTests
         data.SetupPlayerLeftWeapon(0);
         data.SetupPlayerRightWeapon(3);
         data.ChangeLeftElement(1);
-        data.ChangeRightElement(0);
+        data.ChangeRightElement(3);
         GameObject root = BuildLoadout();
         root.SetActive(true);
         EngineLoop.Step();
@@ -368,11 +371,12 @@ public class MenuTheaterTests
         Assert.Equal(4, data.GetPlayerLeftWeaponType());
         Assert.Equal(WeaponConfig.weaponNameList[4], root.transform.Find("PlayerInit/ContentArea/LeftWeaponButton/Text").GetComponent<Text>().text);
 
-        // The right element list leaves out the left hand's element 1; row 1 is element 2.
+        // The right element list leaves out the left hand's element 1 and marks element 3 (row 2);
+        // row 1 is element 2.
         Click(root.transform, "PlayerInit/ContentArea/RightElementButton");
         Transform[] elements = Rows(root, "ElementSelect/ContentArea/ElementList");
         Assert.Equal(5, elements.Length);
-        Assert.True(elements[0].Find("Arrow").gameObject.activeSelf);
+        Assert.True(elements[2].Find("Arrow").gameObject.activeSelf);
         elements[1].GetComponent<Button>().onClick.Invoke();
         EngineLoop.Run(0.3f);
         Assert.Equal(2, data.GetPlayerRightElement());

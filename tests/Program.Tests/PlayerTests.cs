@@ -96,7 +96,7 @@ public class PlayerTests
         {
             GameObject prefab = Inactive("Weapon" + type);
             GameObject fx = Child("FX", prefab.transform);
-            fx.transform.localPosition = new Vector3(1f, 0f, 0f);
+            fx.transform.localPosition = new Vector3(1f, 2f, 0f);
             prefab.AddComponent<WeaponAnimController>().weaponFX = fx.AddComponent<ParticleController>();
             fx.GetComponent<ParticleController>().duration = 0.2f;
             AssetTable.Put("WeaponController_" + type, prefab);
@@ -219,6 +219,9 @@ public class PlayerTests
         Assert.NotNull(GameObject.Find("DodgeFlash(Clone)"));
         player.TakeDamage(50f, 0, 0f, 0);
         Assert.Equal(1f, Data.GetPhysicShieldPercentage());
+        // Dodge grants no GetManipulate: the push is ignored
+        player.ImposeForce(Vector2.right, 10f);
+        Assert.Equal(PlayerController.PlayerState.Dodge, player.CurrentState);
 
         // Facing right by the move speed (5), stopped touching the blocker 5 ahead (radius 1)
         Press("Dodge", false);
@@ -226,6 +229,10 @@ public class PlayerTests
         EngineLoop.Run(0.2f);
         Assert.Equal(PlayerController.PlayerState.Idle, player.CurrentState);
         Assert.Equal(Color.white, avatar.color);
+        // Still cooling down: no dodge
+        Press("Dodge", true);
+        Assert.Equal(PlayerController.PlayerState.Idle, player.CurrentState);
+        Press("Dodge", false);
 
         // Along the stick, up to the map's top edge less the radius; the cooldown has passed
         GameSystem.Instance.mapService.mapBounds = new Rect(-10f, -2f, 20f, 4f);
@@ -260,7 +267,8 @@ public class PlayerTests
         Assert.Contains("SwapToRight::0:0", heard);
         Press("RightSwitch", false);
 
-        // The gun fires at once, and again when ready while held
+        // The gun fires from its gun point at once, and again when ready while held
+        near.transform.position = new Vector3(1.5f, 2f, 0f);
         Press("RightTouchAttack", true);
         Assert.Equal(16f, near.physic);
         EngineLoop.Run(0.35f);
@@ -280,7 +288,9 @@ public class PlayerTests
     {
         PlayerController player = BuildStage(10, 11);
         Enemy enemy = BuildCharacter<Enemy>("Enemy", "Enemy", new Vector2(2f, 2f));
+        Enemy outside = BuildCharacter<Enemy>("Outside", "Enemy", new Vector2(4f, 0f));
         enemy.gameObject.SetActive(true);
+        outside.gameObject.SetActive(true);
         Transform area = player.transform.Find("LeftWeapon/Area");
         Press("RightTouchAttack", true);
         Assert.True(area.gameObject.activeSelf);
@@ -289,13 +299,18 @@ public class PlayerTests
         Press("RightTouchAttack", false);
         Assert.False(area.gameObject.activeSelf);
         Assert.Equal(20f, enemy.magic);
+        Assert.Equal(0f, outside.magic);
         Assert.Equal(0.85f, Data.GetPlayerManaPercentage(), 2);
 
         GameObject usable = new GameObject("Lever");
         GameObject user = null;
         usable.AddComponent<Interactable>().OnInteract += who => user = who;
+        GameObject farther = new GameObject("FarLever");
+        farther.transform.position = new Vector3(3f, 0f, 0f);
+        farther.AddComponent<Interactable>().OnInteract += who => user = farther;
         SoulBox box = new GameObject("SoulBox").AddComponent<SoulBox>();
         player.RegisterInteractable(usable);
+        player.RegisterInteractable(farther);
         player.RegisterSoulBox(box.gameObject);
         Press("Interact", true);
         Assert.Equal(player.gameObject, user);
@@ -315,11 +330,16 @@ public class PlayerTests
         PlayerController player = BuildStage();
         int id = player.gameObject.GetInstanceID();
 
-        // The physic shield takes 80%; once it is gone health takes the damage, with a text
+        // Resistance 10 halves the damage; the physic shield takes 80% of it; once it is gone
+        // health takes the damage, with a text
+        for (int i = 0; i < 10; i++)
+        {
+            Data.UpgradePhysicResist();
+        }
         player.TakeDamage(50f, 0, 0f, 0);
-        Assert.Equal(0.2f, Data.GetPhysicShieldPercentage(), 3);
-        player.TakeDamage(50f, 0, 0f, 0);
-        player.TakeDamage(30f, 0, 0f, 0);
+        Assert.Equal(0.6f, Data.GetPhysicShieldPercentage(), 3);
+        player.TakeDamage(100f, 0, 0f, 0);
+        player.TakeDamage(60f, 0, 0f, 0);
         Assert.Equal(0.7f, Data.GetPlayerHealthPercentage(), 3);
         Assert.Contains("ShowDamageText:30:0:" + id, heard);
 

@@ -114,25 +114,30 @@ public class StageClearTests : IDisposable
     [Fact]
     public void SelectorsChangeElementsAndEachOfFourUpgradesSellsOnce()
     {
+        data.ChangePlayerCommonMaterial(GlobalConfigs.CalculateMaterialCost(0));
         WindowUtils.RequestStageClearWindow("StageFinishPanel");
         EngineLoop.Run(0.3f);
         window.Find(Elements + "LeftBox/Selector").GetComponent<HorizontalScrollerSelector>().MoveContent(-100f);
-        window.Find(Elements + "ShieldBox/Selector").GetComponent<HorizontalScrollerSelector>().MoveContent(-200f);
+        window.Find(Elements + "ShieldBox/Selector").GetComponent<HorizontalScrollerSelector>().OnDrag(new PointerEventData(EventSystem.current) { delta = new Vector2(-200f, 0f) });
         Assert.Equal(1, data.GetPlayerLeftElement());
         Assert.Equal(2, data.GetMagicShieldElement());
 
         var offered = Enumerable.Range(0, 4).Select(i => Text(Upgrades + "(" + i + ")/TextArea/Content")).ToList();
         Assert.Equal(4, offered.Distinct().Intersect(GlobalConfigs.PlayerUpgradeTypeNameList).Count());
-        data.ChangePlayerCommonMaterial(GlobalConfigs.CalculateMaterialCost(0));
+        Assert.True(window.Find(Upgrades + "(0)/Button").GetComponent<Button>().interactable);
         StageWorld.Click(window, Upgrades + "(0)/Button");
         Assert.Equal(0, data.GetPlayerCommonMaterialCount());
         Assert.Equal("+1", Text(Upgrades + "(0)/TextArea/Level"));
+        Assert.False(window.Find(Upgrades + "(0)/Button").GetComponent<Button>().interactable);
         Assert.False(window.Find(Upgrades + "(0)").GetComponent<CanvasGroup>().interactable);
         notices.Clear();
         StageWorld.Click(window, Upgrades + "(1)/Button");
         Assert.Equal("当前素材数量不足", notices.Single().GetStringExtra("NoticeContent"));
         Assert.Equal("+0", Text(Upgrades + "(1)/TextArea/Level"));
-        EngineLoop.Run(2.1f);
+        Assert.Equal(0f, Time.timeScale);
+        EngineLoop.Run(1.9f);
+        Assert.Single(notices);
+        EngineLoop.Run(0.2f);
         Assert.Equal("StageHideNotice", notices.Last().BroadcastContent);
         Assert.Equal(offered, Enumerable.Range(0, 4).Select(i => Text(Upgrades + "(" + i + ")/TextArea/Content")));
     }

@@ -106,11 +106,12 @@ public class StageScreenTests : IDisposable
             fills[bar] = StageWorld.Child<Image>(panel, "BarArea/" + bar + "/Fill");
             StageWorld.Child<UIValueBar>(panel, "BarArea/" + bar);
         }
-        panel.gameObject.AddComponent<PlayerStatusPanel>();
         DynamicDataService data = GameSystem.Instance.dynamicData;
 
+        // The panel comes after the changes, so only its frame update can show them.
         data.PlayerDamageHealth(21f);
         data.PlayerConsumeMana(25f);
+        panel.gameObject.AddComponent<PlayerStatusPanel>();
         EngineLoop.Step();
         Assert.Equal(0.79f, fills["HealthBar"].fillAmount, 3);
         Assert.Equal("bar_HP_2", fills["HealthBar"].sprite.name);
@@ -213,7 +214,9 @@ public class StageScreenTests : IDisposable
         EngineLoop.Step();
         Assert.Equal("Hello", text.text);
         Assert.True(panel.isVisible);
-        EngineLoop.Run(1.5f);
+        EngineLoop.Run(0.9f);
+        Assert.True(panel.isVisible);
+        EngineLoop.Run(0.6f);
         Assert.False(panel.isVisible);
 
         GameSystem.ShowGameNotice("Stay", 0f);
@@ -236,7 +239,12 @@ public class StageScreenTests : IDisposable
         root.gameObject.AddComponent<GamePauseWindow>();
         List<BroadcastInformation> system = StageWorld.Listen("GameSystemOperate");
 
-        WindowUtils.RequestGamePauseWindow("InputManager");
+        // The menu channel opens the window while the game runs.
+        var menu = new SimpleInput.ButtonInput("UIExit");
+        menu.StartTracking();
+        menu.value = true;
+        EngineLoop.Step();
+        menu.StopTracking();
         Assert.Equal(0f, Time.timeScale);
         EngineLoop.Run(0.3f);
         StageWorld.Click(root, "WindowContent/ButtonArea/ResumeButton");
@@ -275,7 +283,12 @@ public class StageScreenTests : IDisposable
         WindowUtils.RequestGameOverWindow("Player");
         Assert.True(GameSystem.Instance.isGameOver);
         Assert.Equal(0f, Time.timeScale);
+        // GameOver sets the flag again, but only once the show has finished.
+        GameSystem.Instance.isGameOver = false;
+        EngineLoop.Step();
+        Assert.False(GameSystem.Instance.isGameOver);
         EngineLoop.Run(0.3f);
+        Assert.True(GameSystem.Instance.isGameOver);
         StageWorld.Click(root, "WindowContent/ButtonArea/ExitButton");
         Assert.Equal("GameExit", Assert.Single(system).BroadcastContent);
         Assert.Equal(1f, Time.timeScale);
@@ -314,6 +327,9 @@ public class StageScreenTests : IDisposable
         panel.menuVirtualButton = buttons["UIExit"];
         EngineLoop.Run(0.05f);
         Assert.False(panel.rightStick.gameObject.activeSelf);
+        StageWorld.Send("StageMapOperate", "StageMapShow");
+        EngineLoop.Step();
+        Assert.Equal(WeaponConfig.weaponNameList[0], weaponText.text);
 
         panel.joystick.OnPointerDown(StageWorld.Pointer(0f, 25f));
         EngineLoop.Step();
@@ -348,10 +364,13 @@ public class StageScreenTests : IDisposable
 
         DynamicDataService data = GameSystem.Instance.dynamicData;
         GameSystem.BroadcastPlayerWeaponSwap(false);
+        EngineLoop.Run(0.05f);
         data.ChangeRightElement(3);
         EngineLoop.Run(0.05f);
-        Assert.Equal(WeaponConfig.weaponNameList[data.GetPlayerRightWeaponType()], weaponText.text);
-        Assert.Equal("WeaponIcon_" + data.GetPlayerRightWeaponType(), weaponIcon.sprite.name);
         Assert.Equal("ElementIcon_3", elementIcon.sprite.name);
+        data.SetupPlayerRightWeapon(7);
+        EngineLoop.Run(0.05f);
+        Assert.Equal(WeaponConfig.weaponNameList[7], weaponText.text);
+        Assert.Equal("WeaponIcon_7", weaponIcon.sprite.name);
     }
 }

@@ -15,10 +15,8 @@ public class StartupTests
     public void StartupFadesInSetsUpAndHandsOverToTheLoadingScene()
     {
         EngineLoop.Reset();
-        string folder = Path.Combine(Path.GetTempPath(), "StartupTests", Guid.NewGuid().ToString("N"));
-        Directory.CreateDirectory(folder);
-        Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", folder);
-        File.WriteAllText(Path.Combine(folder, "GameSettings.json"), "{ \"inputType\": 2, \"musicVolume\": 2, \"effectVolume\": 1 }");
+        Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", Path.Combine(Path.GetTempPath(), "StartupTests", Guid.NewGuid().ToString("N")));
+        File.WriteAllText(Path.Combine(Application.persistentDataPath, "GameSettings.json"), "{ \"inputType\": 2, \"musicVolume\": 2, \"effectVolume\": 1 }");
         GameObject flash = new GameObject("DodgeFlash");
         AssetTable.Put("DodgeFlash", flash);
 

@@ -13,9 +13,8 @@ namespace SeldaDex.Assets
     /// </summary>
     public class AssetService
     {
-        private Dictionary<string, string> assetMapping = new Dictionary<string, string>();
+        private Dictionary<string, string> assetMapping;
         private readonly Dictionary<string, AssetBundle> bundles = new Dictionary<string, AssetBundle>();
-        private AssetBundle manifestBundle;
 
         /// <summary>
         /// Reads the asset map "&lt;name&gt;.json" from streaming assets: asset name → bundle file name.
@@ -26,11 +25,12 @@ namespace SeldaDex.Assets
         }
 
         /// <summary>
-        /// Loads the bundle manifest file at path.
+        /// Loads the bundle manifest file at path; the one bundle has no dependencies, so
+        /// nothing is kept from it.
         /// </summary>
         public void LoadManifestLocal(string path)
         {
-            manifestBundle = AssetBundle.LoadFromFile(path);
+            AssetBundle.LoadFromFile(path);
         }
 
         /// <summary>

@@ -12,9 +12,7 @@ namespace SeldaDex.Assets
         /// </summary>
         public Sprite GetSprite(string atlas, string name)
         {
-            Sprite sprite = Resources.Load<Sprite>("Atlas/" + atlas + "/" + name);
-            sprite.name = name;
-            return sprite;
+            return Resources.Load<Sprite>("Atlas/" + atlas + "/" + name);
         }
     }
 }

@@ -166,11 +166,11 @@ namespace SeldaDex.Basics
 
         /// <summary>
         /// The component T on the object at the path under this object's transform, e.g.
-        /// "WindowContent/ButtonArea/ExitButton".
+        /// "WindowContent/ButtonArea/ExitButton", or null when there is no such object.
         /// </summary>
         protected T FindComponent<T>(string relativePath)
         {
-            return transform.Find(relativePath).GetComponent<T>();
+            return Utils.ComponentExtensions.FindComponent<T>(this, relativePath);
         }
 
         // Runs and removes the actions whose key has been reached.

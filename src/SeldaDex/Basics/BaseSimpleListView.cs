@@ -36,14 +36,6 @@ namespace SeldaDex.Basics
         protected RectTransform contentRoot;
 
         /// <summary>
-        /// Index of the first visible item.
-        /// </summary>
-        public int CurrentPosition
-        {
-            get { return GetCurrentPosition(); }
-        }
-
-        /// <summary>
         /// Finds the ScrollRect and its content.
         /// </summary>
         protected override void LoadMembers()

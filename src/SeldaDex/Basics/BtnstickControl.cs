@@ -5,10 +5,10 @@ namespace SeldaDex.Basics
 {
     /// <summary>
     /// A stick that is centred where the finger presses. The axis is the finger's offset from the
-    /// press point divided by half the stick's width, clamped to the unit circle; release resets
-    /// it. The component sits on the stick's root object, which its owner moves and shows.
+    /// press point divided by half the stick's width, clamped to the unit circle. The component
+    /// sits on the stick's root object; its owner moves and shows it and passes the pointer on.
     /// </summary>
-    public class BtnstickControl : MonoBehaviour, IPointerDownHandler, IDragHandler, IPointerUpHandler
+    public class BtnstickControl : MonoBehaviour
     {
         /// <summary>
         /// The current deflection, with a magnitude of at most 1.
@@ -49,14 +49,6 @@ namespace SeldaDex.Basics
         {
             Vector2 axis = (eventData.position - centerPosition) * (2f / GetRootRect().rect.width);
             stickAxis = axis.magnitude > 1f ? axis.normalized : axis;
-        }
-
-        /// <summary>
-        /// Release returns the stick to the centre.
-        /// </summary>
-        public void OnPointerUp(PointerEventData eventData)
-        {
-            stickAxis = Vector2.zero;
         }
     }
 }

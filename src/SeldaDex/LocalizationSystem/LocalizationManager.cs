@@ -15,7 +15,7 @@ namespace SeldaDex.LocalizationSystem
         /// <summary>
         /// The layer loaded at start.
         /// </summary>
-        public const string DEFAULT_LOCALIZATION = "zh-CN";
+        private const string DEFAULT_LOCALIZATION = "zh-CN";
 
         /// <summary>
         /// The manager of the running game, set in Awake.
@@ -33,16 +33,9 @@ namespace SeldaDex.LocalizationSystem
         private void Start()
         {
             // Streaming assets are initialized by the startup code before this first Start.
-            LoadLayer(DEFAULT_LOCALIZATION);
-        }
-
-        /// <summary>
-        /// Loads the layer of the given tag and shows it on every registered text.
-        /// </summary>
-        public void LoadLayer(string locTag)
-        {
-            currentLayer = new LocalizationData(locTag);
-            string json = BetterStreamingAssets.ReadAllText("Localization/" + locTag + ".json");
+            // Texts that registered earlier get their content now.
+            currentLayer = new LocalizationData(DEFAULT_LOCALIZATION);
+            string json = BetterStreamingAssets.ReadAllText("Localization/" + DEFAULT_LOCALIZATION + ".json");
             currentLayer.locContent = JsonConvert.DeserializeObject<Dictionary<string, string>>(json);
             foreach (LocalizationText text in registeredTexts)
             {
@@ -60,7 +53,7 @@ namespace SeldaDex.LocalizationSystem
         }
 
         /// <summary>
-        /// Removes the text; later layers no longer reach it.
+        /// Removes the text; a layer loaded later no longer reaches it.
         /// </summary>
         public void UnregisterText(LocalizationText text)
         {

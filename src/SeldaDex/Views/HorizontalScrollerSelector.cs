@@ -27,8 +27,7 @@ namespace SeldaDex.Views
 
         private RectTransform contentRoot;
         private Text titleText;
-        private List<BaseItemData> itemData = new List<BaseItemData>();
-        private List<Image> itemIcons = new List<Image>();
+        private List<BaseItemData> itemData;
         private float contentOffset;
         private int currentIndex;
 
@@ -52,22 +51,18 @@ namespace SeldaDex.Views
         }
 
         /// <summary>
-        /// Makes an icon for every item that has none yet and loads each icon's sprite.
+        /// Makes an icon, with its sprite, for every item that has none yet.
         /// </summary>
         public override void UpdateViews()
         {
             base.UpdateViews();
 
-            for (int i = itemIcons.Count; i < itemData.Count; i++)
+            for (int i = contentRoot.childCount; i < itemData.Count; i++)
             {
                 RectTransform item = new GameObject("Item").AddComponent<RectTransform>();
                 item.SetParent(contentRoot);
                 item.anchoredPosition = new Vector2(i * itemWidth, 0f);
-                itemIcons.Add(item.gameObject.AddComponent<Image>());
-            }
-            for (int i = 0; i < itemData.Count; i++)
-            {
-                itemIcons[i].sprite = Resources.Load<Sprite>(itemData[i].identifier + itemData[i].number);
+                item.gameObject.AddComponent<Image>().sprite = Resources.Load<Sprite>(itemData[i].identifier + itemData[i].number);
             }
             PlaceContent();
         }
