@@ -42,15 +42,6 @@ namespace UnityEngine
 
         /// <summary>First component of the given type on the same GameObject, or null.</summary>
         public Component GetComponent(Type type) => owner.GetComponent(type);
-
-        /// <summary>Every component of type T on the same GameObject.</summary>
-        public T[] GetComponents<T>() => owner.GetComponents<T>();
-
-        /// <summary>First component of type T on the GameObject or its descendants.</summary>
-        public T GetComponentInChildren<T>(bool includeInactive = false) => owner.GetComponentInChildren<T>(includeInactive);
-
-        /// <summary>First component of type T on the GameObject or its ancestors.</summary>
-        public T GetComponentInParent<T>() => owner.GetComponentInParent<T>();
     }
 
     /// <summary>A component that can be enabled and disabled.</summary>

@@ -47,9 +47,6 @@ namespace UnityEngine.EventSystems
         /// <summary>Current screen position.</summary>
         public Vector2 position { get; set; }
 
-        /// <summary>Screen position where the press began.</summary>
-        public Vector2 pressPosition { get; set; }
-
         /// <summary>Movement since the last event.</summary>
         public Vector2 delta { get; set; }
 

@@ -178,27 +178,6 @@ namespace UnityEngine
             return found.ToArray();
         }
 
-        /// <summary>First component of type T on this object or its descendants (active ones unless includeInactive).</summary>
-        public T GetComponentInChildren<T>(bool includeInactive = false)
-        {
-            T[] all = GetComponentsInChildren<T>(includeInactive);
-            return all.Length > 0 ? all[0] : default;
-        }
-
-        /// <summary>Every component of type T on this object and its descendants, depth first.</summary>
-        internal T[] GetComponentsInChildren<T>(bool includeInactive)
-        {
-            List<T> found = new List<T>();
-            foreach (GameObject g in Subtree())
-            {
-                if (includeInactive || g.activeInHierarchy)
-                {
-                    found.AddRange(g.GetComponents<T>());
-                }
-            }
-            return found.ToArray();
-        }
-
         /// <summary>First component of type T on this object or its ancestors.</summary>
         public T GetComponentInParent<T>()
         {

@@ -95,12 +95,6 @@ namespace UnityEngine
         }
     }
 
-    /// <summary>Marks a private field as serialized, so Instantiate copies it (as the inspector would).</summary>
-    [AttributeUsage(AttributeTargets.Field)]
-    public sealed class SerializeField : Attribute
-    {
-    }
-
     /// <summary>Declares a component that the behaviour needs on its GameObject; added with it.</summary>
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public sealed class RequireComponent : Attribute
@@ -117,7 +111,7 @@ namespace UnityEngine
 
     /// <summary>
     /// Deep copy of a GameObject hierarchy for Instantiate. As Unity's serializer does, a script's
-    /// public and [SerializeField] fields are copied (serializable classes, arrays and lists deeply);
+    /// public fields are copied (serializable classes, arrays and lists deeply);
     /// references to objects inside the copied hierarchy point to the copies. Events and other
     /// fields are left as the new component's constructor made them.
     /// </summary>
@@ -191,7 +185,7 @@ namespace UnityEngine
 
         /// <summary>
         /// Copies the serialized fields declared below the engine's base classes: on scripts the public
-        /// and [SerializeField] ones, on engine components every settable one.
+        /// ones, on engine components every settable one.
         /// </summary>
         private static void CopyFields(object source, object target, Dictionary<Object, Object> map)
         {
@@ -201,7 +195,7 @@ namespace UnityEngine
                 bool engineType = t.Assembly == typeof(Object).Assembly;
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    bool serialized = (engineType || f.IsPublic || f.IsDefined(typeof(SerializeField), false))
+                    bool serialized = (engineType || f.IsPublic)
                         && !f.IsInitOnly && !f.IsDefined(typeof(NonSerializedAttribute), false);
                     if (!serialized || typeof(Events.UnityEventBase).IsAssignableFrom(f.FieldType))
                     {

@@ -77,22 +77,13 @@ namespace UnityEngine
         }
     }
 
-    /// <summary>Input axes and buttons whose values the host sets (no devices are read).</summary>
+    /// <summary>Input axes whose values the host sets (no devices are read).</summary>
     public static class Input
     {
         private static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
-        private static readonly Dictionary<string, bool> buttons = new Dictionary<string, bool>();
-        private static readonly Dictionary<string, int> pressFrames = new Dictionary<string, int>();
 
         /// <summary>Value of an axis, 0 unless the host set it.</summary>
         public static float GetAxisRaw(string axisName) => axes.TryGetValue(axisName, out float v) ? v : 0f;
-
-        /// <summary>Whether the button is held.</summary>
-        public static bool GetButton(string buttonName) => buttons.TryGetValue(buttonName, out bool v) && v;
-
-        /// <summary>Whether the button went down in this frame (the frame after SetButton(name, true)).</summary>
-        public static bool GetButtonDown(string buttonName)
-            => GetButton(buttonName) && pressFrames.TryGetValue(buttonName, out int f) && f == Time.frameCount;
 
         /// <summary>Sets an axis value (stand-in only, for the host).</summary>
         public static void SetAxis(string axisName, float value)
@@ -100,21 +91,9 @@ namespace UnityEngine
             axes[axisName] = value;
         }
 
-        /// <summary>Presses or releases a button (stand-in only, for the host); a press counts as down in the next frame.</summary>
-        public static void SetButton(string buttonName, bool pressed)
-        {
-            if (pressed && !GetButton(buttonName))
-            {
-                pressFrames[buttonName] = Time.frameCount + 1;
-            }
-            buttons[buttonName] = pressed;
-        }
-
         internal static void Clear()
         {
             axes.Clear();
-            buttons.Clear();
-            pressFrames.Clear();
         }
     }
 

@@ -10,19 +10,15 @@ namespace UnityEngine
         internal string sceneName;
         internal int requestFrame;
 
-        /// <summary>When false the loaded scene waits at progress 0.9 without activating.</summary>
+        /// <summary>When false the loaded scene waits without activating.</summary>
         public bool allowSceneActivation { get; set; } = true;
 
         /// <summary>Whether the scene has been activated.</summary>
         public bool isDone { get; internal set; }
 
-        /// <summary>0 when requested, 0.9 once loaded, 1 when activated.</summary>
-        public float progress { get; internal set; }
-
         internal void Complete()
         {
             isDone = true;
-            progress = 1f;
         }
     }
 }
@@ -144,7 +140,6 @@ namespace UnityEngine.SceneManagement
                 return;
             }
             AsyncOperation op = pending[0];
-            op.progress = Math.Max(op.progress, 0.9f);
             if (!op.allowSceneActivation)
             {
                 return;
