@@ -24,6 +24,9 @@ public class DynamicDataService
     private const float BASE_DODGE_COOLDOWN = 1.5f;
     private const float DODGE_COOLDOWN_STEP = 0.1f;
     private const float MIN_DODGE_COOLDOWN = 0.5f;
+    private const float DAMAGE_STEP = 2f;
+    private const float MAGIC_ENHANCE_STEP = 4f;
+    private const float HIT_HEALTH_STEP = 1f;
     /// <summary>Points that one magic essence restores.</summary>
     private const float POINTS_PER_ESSENCE = 10f;
     private const int BASE_LEFT_WEAPON = 0;
@@ -275,6 +278,12 @@ public class DynamicDataService
     public float GetPlayerPhysicResist() { return RESIST_STEP * physicResistUpgrade; }
     /// <summary>Magic resistance; damage is multiplied by 1 / (0.1 * res + 1).</summary>
     public float GetPlayerMagicResist() { return RESIST_STEP * magicResistUpgrade; }
+    /// <summary>Damage added to each melee and gun hit.</summary>
+    public float GetPlayerDamageBonus() { return DAMAGE_STEP * damageUpgrade; }
+    /// <summary>Damage added to each magic hit.</summary>
+    public float GetPlayerMagicBonus() { return MAGIC_ENHANCE_STEP * magicEnhance; }
+    /// <summary>Health the player gets back for each hit that lands.</summary>
+    public float GetPlayerHitHealth() { return HIT_HEALTH_STEP * hitHealthUpgrade; }
 
     /// <summary>Upgrade level of type 0.</summary>
     public int GetHealthUpgrade() { return healthUpgrade; }

@@ -66,41 +66,45 @@ public class PlayerWeapon : IWeapon
     /// <summary>
     /// Attacks and starts the cooldown. Melee deals 10 physic damage around pos + dir; a gun
     /// deals 6 to the first target along dir from pos; magic deals 20 of its hand's element to
-    /// everything within radius 3 (type 10) or 5 (type 11) of pos.
+    /// everything within radius 3 (type 10) or 5 (type 11) of pos. The damage upgrade adds to
+    /// melee and gun hits, magic enhance to magic hits.
     /// </summary>
     public void DoAttack(Vector2 pos, Vector2 dir)
     {
+        DynamicDataService data = GameSystem.Instance.dynamicData;
         if (WeaponConfig.CheckMagicWeapon(weaponType))
         {
             float radius = weaponType == 10 ? 3f : 5f;
-            DynamicDataService data = GameSystem.Instance.dynamicData;
             int element = data.GetPlayerLeftWeapon() == this ? data.GetPlayerLeftElement() : data.GetPlayerRightElement();
-            HitAll(Physics2D.OverlapCircleAll(pos, radius, targetMask), 0f, element, 20f);
+            HitAll(Physics2D.OverlapCircleAll(pos, radius, targetMask), 0f, element, 20f + data.GetPlayerMagicBonus());
         }
         else if (WeaponConfig.CheckShootWeapon(weaponType))
         {
             RaycastHit2D hit = Physics2D.CircleCast(pos, SHOT_RADIUS, dir.normalized, SHOT_RANGE, targetMask);
             if (hit)
             {
-                HitAll(new Collider2D[] { hit.collider }, 6f, 0, 0f);
+                HitAll(new Collider2D[] { hit.collider }, 6f + data.GetPlayerDamageBonus(), 0, 0f);
             }
         }
         else
         {
-            HitAll(Physics2D.OverlapCircleAll(pos + dir.normalized * MELEE_REACH, MELEE_RADIUS, targetMask), 10f, 0, 0f);
+            HitAll(Physics2D.OverlapCircleAll(pos + dir.normalized * MELEE_REACH, MELEE_RADIUS, targetMask), 10f + data.GetPlayerDamageBonus(), 0, 0f);
         }
         cooldownTimer.ResetTimer();
     }
 
-    // Deals the damage to every character among the colliders, other than the owner
+    // Deals the damage to every character among the colliders, other than the owner; each hit
+    // gives the player back the hit health of its upgrade
     private void HitAll(Collider2D[] hits, float physic, int element, float magic)
     {
+        DynamicDataService data = GameSystem.Instance.dynamicData;
         foreach (Collider2D hit in hits)
         {
             BaseCharacterController target = hit.GetComponent<BaseCharacterController>();
             if (target != null && target.gameObject != owner)
             {
                 target.TakeDamage(physic, element, magic, weaponType);
+                data.PlayerRestoreHealth(data.GetPlayerHitHealth());
             }
         }
     }

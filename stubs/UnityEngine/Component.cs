@@ -42,6 +42,20 @@ namespace UnityEngine
 
         /// <summary>First component of the given type on the same GameObject, or null.</summary>
         public Component GetComponent(Type type) => owner.GetComponent(type);
+
+        /// <summary>Every component of type T on the same GameObject and its active descendants, depth first.</summary>
+        public T[] GetComponentsInChildren<T>()
+        {
+            List<T> found = new List<T>();
+            foreach (GameObject g in owner.Subtree())
+            {
+                if (g.activeInHierarchy)
+                {
+                    found.AddRange(g.GetComponents<T>());
+                }
+            }
+            return found.ToArray();
+        }
     }
 
     /// <summary>A component that can be enabled and disabled.</summary>

@@ -167,8 +167,15 @@ public class MenuTheaterTests
         EngineLoop.Run(4.5f);
         Assert.Equal(new Vector3(0f, 0f, -10f), camera.position);
         Assert.Equal(1f, mapMask.color.a, 3);
-        EngineLoop.Run(2f);
+        // Start in the cooldown's last second: the pass begins under the closing mask, and its
+        // fade dies with the menu scene.
+        EngineLoop.Run(0.5f);
+        GameSystem.StartGame();
+        EngineLoop.Run(0.7f);
         Assert.True(mapMask.color.a < 0.99f);
+        EngineLoop.Run(1f);
+        Assert.Equal("LoadingScene", SceneManager.GetActiveScene().name);
+        Assert.DoesNotContain(Debug.Logs, line => line.Contains("Coroutine couldn't be started"));
 
         StartWorld(InputManager.BaseInput.InputTouch);
         menu = BuildMenu(0);

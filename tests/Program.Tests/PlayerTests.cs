@@ -251,13 +251,18 @@ public class PlayerTests
         Enemy near = BuildCharacter<Enemy>("Near", "Enemy", new Vector2(1.5f, 0f));
         near.gameObject.SetActive(true);
         EngineLoop.Step();
+        // One damage level adds 2 to each hit, one hit health level heals 1 per hit
+        Data.UpgradeDamage();
+        Data.UpgradeHitHealth();
+        Data.PlayerDamageHealth(10f);
 
         // Melee: mana is spent at the swing, the hit lands when the effect reaches 0.05
         Press("RightTouchAttack", true);
         Assert.Equal(0.95f, Data.GetPlayerManaPercentage(), 2);
         Assert.Equal(0f, near.physic);
         EngineLoop.Run(0.1f);
-        Assert.Equal(10f, near.physic);
+        Assert.Equal(12f, near.physic);
+        Assert.Equal(0.91f, Data.GetPlayerHealthPercentage(), 3);
         Press("RightTouchAttack", false);
         EngineLoop.Step();
 
@@ -270,9 +275,9 @@ public class PlayerTests
         // The gun fires from its gun point at once, and again when ready while held
         near.transform.position = new Vector3(1.5f, 2f, 0f);
         Press("RightTouchAttack", true);
-        Assert.Equal(16f, near.physic);
+        Assert.Equal(20f, near.physic);
         EngineLoop.Run(0.35f);
-        Assert.Equal(22f, near.physic);
+        Assert.Equal(28f, near.physic);
         Press("RightTouchAttack", false);
         EngineLoop.Step();
 
@@ -280,7 +285,7 @@ public class PlayerTests
         Data.PlayerConsumeMana(200f);
         Press("RightTouchAttack", true);
         EngineLoop.Run(0.2f);
-        Assert.Equal(22f, near.physic);
+        Assert.Equal(28f, near.physic);
     }
 
     [Fact]
@@ -291,6 +296,8 @@ public class PlayerTests
         Enemy outside = BuildCharacter<Enemy>("Outside", "Enemy", new Vector2(4f, 0f));
         enemy.gameObject.SetActive(true);
         outside.gameObject.SetActive(true);
+        // One magic enhance level adds 4 to each magic hit
+        Data.UpgradeMagicEnhance();
         Transform area = player.transform.Find("LeftWeapon/Area");
         Press("RightTouchAttack", true);
         Assert.True(area.gameObject.activeSelf);
@@ -298,7 +305,7 @@ public class PlayerTests
         Assert.Equal(0f, enemy.magic);
         Press("RightTouchAttack", false);
         Assert.False(area.gameObject.activeSelf);
-        Assert.Equal(20f, enemy.magic);
+        Assert.Equal(24f, enemy.magic);
         Assert.Equal(0f, outside.magic);
         Assert.Equal(0.85f, Data.GetPlayerManaPercentage(), 2);
 

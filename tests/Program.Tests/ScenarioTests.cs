@@ -11,15 +11,15 @@ using Xunit;
 /// </summary>
 public class ScenarioTests
 {
-    // Plot "Intro": 0 leads to 1 (no condition) and 2 (waits on "KeyFound"); 3 expires after time 1.
+    // Plot "Intro": 0 leads to 1 (no condition) and 2 (waits on "KeyFound"); 3 expires after time 5.
     private const string ScenarioJson = @"{
         'scenarioLines': { 'Intro': { 'plotNodes': {
-            '0': { 'nodeConnection': [1, 2] }, '1': {}, '2': { 'nodeCondition': 'KeyFound' }, '3': { 'nodeExpire': 1 } } } },
+            '0': { 'nodeConnection': [1, 2] }, '1': {}, '2': { 'nodeCondition': 'KeyFound' }, '3': { 'nodeExpire': 5 } } } },
         'scenarioSignals': { 'Key': { 'signalName': 'Key', 'signalValue': 0 } },
         'scenarioConditions': { 'KeyFound': { 'conditionName': 'KeyFound', 'conditionSignals': { 'Key': 1 } } } }";
 
-    // A saved cache: plot Intro ACTIVE, node 2 READY, node 3 ACTIVE.
-    private const string CacheJson = "{ 'plotStatus': { 'Intro': { 'plotIdentifier': 'Intro', 'plotStatus': 2, 'nodeStatus': { '2': 1, '3': 2 } } } }";
+    // A cache saved at time 4: plot Intro ACTIVE, node 2 READY, node 3 ACTIVE.
+    private const string CacheJson = "{ 'scenarioTime': 4, 'plotStatus': { 'Intro': { 'plotIdentifier': 'Intro', 'plotStatus': 2, 'nodeStatus': { '2': 1, '3': 2 } } } }";
 
     private readonly List<string> heard = new List<string>();
 
@@ -48,10 +48,11 @@ public class ScenarioTests
     }
 
     [Fact]
-    public void TimeTickDiscardsSavedActiveNodePastItsExpiry()
+    public void TimeTickGoesOnFromTheSavedTimeAndDiscardsActiveNodePastItsExpiry()
     {
         DialogueSystem system = BuildSystem();
-        system.LoadScenarioCache(CacheJson);
+        ScenarioCache cache = Newtonsoft.Json.JsonConvert.DeserializeObject<ScenarioCache>(CacheJson);
+        system.LoadScenarioCache(cache);
 
         system.TimeTick();
         EngineLoop.Step();
@@ -59,6 +60,7 @@ public class ScenarioTests
         system.TimeTick();
         EngineLoop.Step();
         Assert.Equal(new[] { "NodeDiscard3" }, heard);
+        Assert.Equal(6, cache.scenarioTime);
     }
 
     [Fact]

@@ -21,11 +21,13 @@ public class StageClearTests : IDisposable
     private readonly List<BroadcastInformation> notices;
     private readonly DynamicDataService data;
 
-    // The stage-clear window with every part the code looks up, and the confirm window.
+    // The stage-clear window with every part the code looks up, activated as a scene load does:
+    // window and parts together, the window woken first.
     public StageClearTests()
     {
         StageWorld.Start(InputManager.BaseInput.InputJoystick);
         window = new GameObject("StageClearWindow", typeof(RectTransform)).transform;
+        window.gameObject.SetActive(false);
         StageWorld.Child<Selectable>(window, "WindowContent");
         foreach (string box in new[] { "HealthBox", "PhysicBox", "MagicBox" })
         {
@@ -60,6 +62,7 @@ public class StageClearTests : IDisposable
         StageWorld.Child<Button>(window, "WindowContent/ButtonArea/ExitButton");
         StageWorld.Child<Button>(window, "WindowContent/ButtonArea/NextButton");
         window.gameObject.AddComponent<StageClearWindow>();
+        window.gameObject.SetActive(true);
         notices = StageWorld.Listen("StageOperate");
         data = GameSystem.Instance.dynamicData;
     }

@@ -40,10 +40,23 @@ namespace SeldaDex.Basics
 
         private void Awake()
         {
+            // A parent view may have woken this object already (see WakeEarly).
+            if (identifier != null)
+            {
+                return;
+            }
             // The framework is set up before the hook, so overrides that skip base still work.
             identifier = new ObjectIdentifier(GetType().Name);
             OnAwake();
             LoadObject();
+        }
+
+        /// <summary>
+        /// Runs this object's Awake now unless it has run; the engine's own Awake then does nothing.
+        /// </summary>
+        internal void WakeEarly()
+        {
+            Awake();
         }
 
         private void Start()

@@ -5,9 +5,9 @@ using SeldaDex.Services.Events;
 namespace SeldaDex.Basics
 {
     /// <summary>
-    /// Base of UI views. During Awake it runs LoadMembers, PreLoad, LoadViews and PostLoad, and
-    /// registers with the event service under its tag. It shows and hides itself through a
-    /// CanvasGroup with a short fade in unscaled time, so it keeps updating while hidden.
+    /// Base of UI views. During Awake it registers with the event service under its tag, wakes its
+    /// child views, then runs LoadMembers, PreLoad, LoadViews and PostLoad. It shows and hides itself
+    /// through a CanvasGroup with a short fade in unscaled time, so it keeps updating while hidden.
     /// </summary>
     public class BaseView : BaseObject
     {
@@ -62,6 +62,13 @@ namespace SeldaDex.Basics
             isVisible = true;
             EventService.Instance.RegisterHandler(identifier.TagName, HandleEvent);
             RegisterUpdateFunction(int.MinValue, UpdateAnimation);
+
+            // The engine wakes a scene's objects in no set order: the child views load first, so
+            // the load hooks may use them.
+            foreach (BaseView child in GetComponentsInChildren<BaseView>())
+            {
+                child.WakeEarly();
+            }
 
             LoadMembers();
             PreLoad();

@@ -65,10 +65,16 @@ namespace SeldaDex.Components
         }
 
         /// <summary>
-        /// Moves the fade on by dt seconds, and finishes it at the end of its duration.
+        /// Moves the fade on by dt seconds, and finishes it at the end of its duration. A fade whose
+        /// image was destroyed with its scene stops without calling back.
         /// </summary>
         internal void Advance(float dt)
         {
+            if (image == null)
+            {
+                IsPlaying = false;
+                return;
+            }
             elapsed += dt;
             float progress = duration > 0f ? Mathf.Clamp01(elapsed / duration) : 1f;
             ApplyAlpha(progress);

@@ -153,6 +153,7 @@ namespace SeldaDex.DialogueSystem
 
             if(scenarioCache != null)
             {
+                CurrentTime = scenarioCache.scenarioTime;
                 activePlot.Clear();
                 activeNode.Clear();
                 monitorNode.Clear();
@@ -192,6 +193,7 @@ namespace SeldaDex.DialogueSystem
             // The counter goes up before the check is scheduled, so the expiry check compares
             // against the new time.
             CurrentTime += 1;
+            scenarioCache.scenarioTime = CurrentTime;
             ExecuteNext(UpdateTimeTick);
         }
 
