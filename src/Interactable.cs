@@ -2,8 +2,8 @@ using System;
 using UnityEngine;
 
 /// <summary>
-/// An object a character uses with the interact button; the object's own script handles
-/// OnInteract.
+/// An object a character uses with the interact button while the player touches its trigger
+/// collider; the object's own script handles OnInteract.
 /// </summary>
 public class Interactable : MonoBehaviour
 {
@@ -26,5 +26,24 @@ public class Interactable : MonoBehaviour
     public void Interact(GameObject who)
     {
         OnInteract?.Invoke(who);
+    }
+
+    // A player that touches the object can use it.
+    private void OnTriggerEnter2D(Collider2D other)
+    {
+        PlayerController player = other.GetComponent<PlayerController>();
+        if (player != null)
+        {
+            player.RegisterInteractable(gameObject);
+        }
+    }
+
+    private void OnTriggerExit2D(Collider2D other)
+    {
+        PlayerController player = other.GetComponent<PlayerController>();
+        if (player != null)
+        {
+            player.UnregisterInteractable(gameObject);
+        }
     }
 }

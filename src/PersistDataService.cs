@@ -109,6 +109,20 @@ public class PersistDataService
         return randomStageList[currentStageIndex];
     }
 
+    /// <summary>
+    /// Steps the run on to its next stage and returns that stage, or -1 when the run has no next
+    /// stage.
+    /// </summary>
+    public int StepNextStage()
+    {
+        if (currentStageIndex + 1 >= randomStageList.Count)
+        {
+            return -1;
+        }
+        currentStageIndex++;
+        return GetCurrentStage();
+    }
+
     private static string ReadStreamingText(string fileName)
     {
         return File.ReadAllText(Path.Combine(Application.streamingAssetsPath, fileName));

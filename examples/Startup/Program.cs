@@ -5,31 +5,39 @@ using UnityEngine.UI;
 
 /// <summary>
 /// The engine's part for the start: opens the start-up scene with its StartupController and steps
-/// frames until the start-up scene hands over to the loading scene. The game's log lines are
-/// printed as they are logged.
+/// frames until the loading scene, with its LoadingController, has gone on to the menu scene. The
+/// game's log lines are printed as they are logged.
 /// </summary>
 public static class Program
 {
     /// <summary>
-    /// Longest run, in frames, before giving up on the hand-over.
+    /// Longest run, in frames, before giving up on reaching the menu.
     /// </summary>
     private const int MAX_FRAMES = 60 * 30;
 
     /// <summary>
-    /// Runs the start-up scene, then prints the active scene and the ForwardScene extra.
+    /// Runs the start-up and loading scenes, then prints the active scene.
     /// </summary>
     public static void Main()
     {
         AssetTable.Put("StartupScene", (Action)BuildStartupScene);
+        AssetTable.Put("LoadingScene", (Action)BuildLoadingScene);
         SceneManager.LoadScene("StartupScene");
 
-        for (int frame = 0; frame < MAX_FRAMES && SceneManager.GetActiveScene().name != "LoadingScene"; frame++)
+        for (int frame = 0; frame < MAX_FRAMES && SceneManager.GetActiveScene().name != "MenuScene"; frame++)
         {
             EngineLoop.Step();
         }
 
         Console.WriteLine("Active scene: " + SceneManager.GetActiveScene().name);
-        Console.WriteLine("ForwardScene: " + GameSystem.Instance.GetSceneLoadExtra("ForwardScene"));
+    }
+
+    /// <summary>
+    /// Builds what the loading scene holds: its controller object.
+    /// </summary>
+    private static void BuildLoadingScene()
+    {
+        new GameObject("LoadingController").AddComponent<LoadingController>();
     }
 
     /// <summary>

@@ -23,14 +23,15 @@ namespace UnityEngine
 
         /// <summary>
         /// Runs one frame: advances Time by deltaTime (scaled by Time.timeScale), activates a loaded
-        /// scene, sends Start to new behaviours, Update to every active enabled one, resumes coroutines,
-        /// then destroys what was destroyed during the frame.
+        /// scene, sends Start to new behaviours, the trigger messages, Update to every active enabled
+        /// one, resumes coroutines, then destroys what was destroyed during the frame.
         /// </summary>
         public static void Step(float deltaTime = 1f / 60f)
         {
             Time.Advance(deltaTime);
             SceneManager.ActivatePending();
             RunStarts();
+            Physics2D.UpdateTriggers();
             foreach (MonoBehaviour mb in behaviours.ToArray())
             {
                 if (mb.started && mb.enableSent && !mb.isDestroyed)
@@ -261,17 +262,33 @@ namespace UnityEngine
             c.isDestroyed = true;
         }
 
-        /// <summary>Calls a message method (public or private, found by name) if the behaviour's type has one.</summary>
-        private static object Send(MonoBehaviour mb, string message)
+        /// <summary>Sends a trigger message with the other collider to every behaviour of the collider's object.</summary>
+        internal static void SendTrigger(Collider2D collider, string message, Collider2D other)
         {
-            MethodInfo method = FindMessage(mb.GetType(), message);
+            foreach (Component c in collider.owner.components.ToArray())
+            {
+                if (c is MonoBehaviour mb && !mb.isDestroyed)
+                {
+                    Send(mb, message, other);
+                }
+            }
+        }
+
+        /// <summary>
+        /// Calls a message method (public or private, found by name) if the behaviour's type has one;
+        /// a trigger message takes the other collider.
+        /// </summary>
+        private static object Send(MonoBehaviour mb, string message, Collider2D other = null)
+        {
+            bool hasOther = !ReferenceEquals(other, null);
+            MethodInfo method = FindMessage(mb.GetType(), message, hasOther ? new[] { typeof(Collider2D) } : Type.EmptyTypes);
             if (method == null)
             {
                 return null;
             }
             try
             {
-                return method.Invoke(mb, null);
+                return method.Invoke(mb, hasOther ? new object[] { other } : null);
             }
             catch (TargetInvocationException e)
             {
@@ -280,7 +297,7 @@ namespace UnityEngine
             }
         }
 
-        private static MethodInfo FindMessage(Type type, string message)
+        private static MethodInfo FindMessage(Type type, string message, Type[] parameters)
         {
             if (messageCache.TryGetValue((type, message), out MethodInfo cached))
             {
@@ -290,7 +307,7 @@ namespace UnityEngine
             for (Type t = type; t != null && t != typeof(MonoBehaviour); t = t.BaseType)
             {
                 found = t.GetMethod(message, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly,
-                    null, Type.EmptyTypes, null);
+                    null, parameters, null);
                 if (found != null)
                 {
                     break;

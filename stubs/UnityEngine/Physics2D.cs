@@ -1,4 +1,5 @@
-// Stand-in for the Unity engine, which is not rebuilt here: 2D physics queries over circle colliders.
+// Stand-in for the Unity engine, which is not rebuilt here: 2D physics queries over circle colliders
+// and trigger messages.
 using System;
 using System.Collections.Generic;
 
@@ -43,6 +44,9 @@ namespace UnityEngine
     /// <summary>A 2D collider.</summary>
     public class Collider2D : Behaviour
     {
+        /// <summary>A trigger only reports overlaps (OnTriggerEnter2D / OnTriggerExit2D).</summary>
+        public bool isTrigger { get; set; }
+
         /// <summary>Centre of the shape in world space (the transform position).</summary>
         internal Vector2 Center => transform.position;
 
@@ -165,6 +169,45 @@ namespace UnityEngine
                 }
             }
             return best;
+        }
+
+        // Pairs (collider, other) that overlapped in the last frame, one of them a trigger
+        private static HashSet<(Collider2D, Collider2D)> touching = new HashSet<(Collider2D, Collider2D)>();
+
+        /// <summary>
+        /// Sends OnTriggerEnter2D(other) / OnTriggerExit2D(other) to a collider's behaviours when
+        /// its overlap with another active collider, one of them a trigger, starts or stops
+        /// (called once a frame by EngineLoop).
+        /// </summary>
+        internal static void UpdateTriggers()
+        {
+            List<Collider2D> all = new List<Collider2D>(Colliders(~0));
+            HashSet<(Collider2D, Collider2D)> now = new HashSet<(Collider2D, Collider2D)>();
+            foreach (Collider2D a in all)
+            {
+                foreach (Collider2D b in all)
+                {
+                    if (a != b && (a.isTrigger || b.isTrigger) && (a.Center - b.Center).magnitude <= a.WorldRadius + b.WorldRadius)
+                    {
+                        now.Add((a, b));
+                    }
+                }
+            }
+            foreach ((Collider2D a, Collider2D b) in now)
+            {
+                if (!touching.Contains((a, b)))
+                {
+                    EngineLoop.SendTrigger(a, "OnTriggerEnter2D", b);
+                }
+            }
+            foreach ((Collider2D a, Collider2D b) in touching)
+            {
+                if (!now.Contains((a, b)))
+                {
+                    EngineLoop.SendTrigger(a, "OnTriggerExit2D", b);
+                }
+            }
+            touching = now;
         }
 
         private static IEnumerable<Collider2D> Colliders(int layerMask)

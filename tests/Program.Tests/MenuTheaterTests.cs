@@ -275,21 +275,19 @@ public class MenuTheaterTests
         return root;
     }
 
-    private static void SendNode(string content, int node)
-    {
-        BroadcastInformation msg = BroadcastInformation.CreateInformation("NodeOperate", content);
-        msg.PutStringExtra("PlotIdentifier", "Intro");
-        msg.PutIntegerExtra("NodeIdentifier", node);
-        BroadcastService.Instance.BroadcastInformation(msg);
-    }
-
-    // The theater scene (inactive): TheaterViewRoot with its mask, TheaterController, and the loadout.
+    // The theater scene (inactive): TheaterViewRoot with its mask, TheaterController, the
+    // conversation view and the loadout.
     private static GameObject BuildTheater()
     {
         GameObject root = BuildLoadout();
         root.AddComponent<TheaterController>();
         Transform view = Child<Transform>(root.transform, "TheaterView");
         view.gameObject.AddComponent<TheaterViewRoot>().sceneMask = Child<Image>(view, "Mask");
+        Transform conversation = Child<Text>(root.transform, "Conversation/DialogueBox/Actor").transform.parent.parent;
+        Child<Text>(conversation, "DialogueBox/Dialogue");
+        Child<Button>(conversation, "ButtonArea/ContinueButton");
+        Child<Button>(conversation, "ButtonArea/SkipButton");
+        conversation.gameObject.AddComponent<ConversationView>();
         return root;
     }
 
@@ -311,19 +309,22 @@ public class MenuTheaterTests
         EngineLoop.Run(1f);
         Assert.False(mask.gameObject.activeSelf);
 
-        // NodeComplete carries the next node; a negative one ends the chain. NodeSkip from node 1
-        // follows first connections to decision node 2.
-        SendNode("NodeComplete", 1);
-        SendNode("NodeComplete", -1);
-        EngineLoop.Run(0.1f);
-        SendNode("NodeSkip", 1);
-        EngineLoop.Run(0.1f);
-        Assert.Equal(new[] { 0, 1, 2 }, conversations.ConvertAll(m => m.GetIntegerExtra("NodeIdentifier")));
-
-        Send("GameSystemOperate", "GameInit");
+        // The view shows each node. Continue goes on to the first connection; Skip from node 1
+        // follows first connections to decision node 2; Continue on the last node opens the loadout.
+        Assert.Equal("旁白", theater.transform.Find("Conversation/DialogueBox/Actor").GetComponent<Text>().text);
+        Click(theater.transform, "Conversation/ButtonArea/ContinueButton");
+        EngineLoop.Step();
+        Click(theater.transform, "Conversation/ButtonArea/SkipButton");
+        EngineLoop.Step();
+        Click(theater.transform, "Conversation/ButtonArea/ContinueButton");
+        EngineLoop.Step();
+        Assert.Equal(new[] { 0, 1, 2, 3 }, conversations.ConvertAll(m => m.GetIntegerExtra("NodeIdentifier")));
+        Assert.Equal(GameSystem.Instance.persistData.introStory.scenarioLines["Intro"].plotNodes[3].nodeDialogue,
+            theater.transform.Find("Conversation/DialogueBox/Dialogue").GetComponent<Text>().text);
+        Click(theater.transform, "Conversation/ButtonArea/ContinueButton");
         Assert.True(theater.transform.Find("PlayerInit").GetComponent<PlayerInitWindow>().isVisible);
 
-        Send("GameSystemOperate", "GameEnter");
+        Click(theater.transform, "PlayerInit/ContentArea/ConfirmButton");
         Assert.Equal("StageScene", Extra("ForwardScene"));
         Assert.Equal((object)GameSystem.Instance.persistData.GetCurrentStage(), Extra("LoadStageMapIntroID"));
         EngineLoop.Run(1.1f);

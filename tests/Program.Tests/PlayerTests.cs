@@ -48,25 +48,6 @@ public class PlayerTests
         public override bool CheckMagicShield() => false;
     }
 
-    /// <summary>A soul box on the stage.</summary>
-    private class SoulBox : MonoBehaviour, ISoulBreaker
-    {
-        public GameObject breaker;
-        public bool CheckLastDeath() => false;
-        public void SoulBreak(GameObject who) => breaker = who;
-    }
-
-    /// <summary>A pickup on the stage; it is gone once collected.</summary>
-    private class Gem : MonoBehaviour, IPickup
-    {
-        public GameObject collector;
-        public void Pickup(GameObject who)
-        {
-            collector = who;
-            Destroy(gameObject);
-        }
-    }
-
     private static DynamicDataService Data => GameSystem.Instance.dynamicData;
 
     // The game started as the start-up scene does, input channels, the player's prefabs, and a
@@ -289,7 +270,7 @@ public class PlayerTests
     }
 
     [Fact]
-    public void MagicCastsOnReleaseAndInteractAndPickup()
+    public void MagicCastsOnRelease()
     {
         PlayerController player = BuildStage(10, 11);
         Enemy enemy = BuildCharacter<Enemy>("Enemy", "Enemy", new Vector2(2f, 2f));
@@ -308,27 +289,48 @@ public class PlayerTests
         Assert.Equal(24f, enemy.magic);
         Assert.Equal(0f, outside.magic);
         Assert.Equal(0.85f, Data.GetPlayerManaPercentage(), 2);
+    }
 
-        GameObject usable = new GameObject("Lever");
+    [Fact]
+    public void TheWalkingPlayerUsesWhatItTouchesAndCollectsPickupsNearBy()
+    {
+        PlayerController player = BuildStage();
+        // Two levers and a soul box ahead, each with a trigger collider; a pickup 9 ahead
+        GameObject lever = Blocker("Default", new Vector2(3f, 0f), 0.5f);
+        GameObject farther = Blocker("Default", new Vector2(2.5f, 0.8f), 0.5f);
         GameObject user = null;
-        usable.AddComponent<Interactable>().OnInteract += who => user = who;
-        GameObject farther = new GameObject("FarLever");
-        farther.transform.position = new Vector3(3f, 0f, 0f);
+        lever.AddComponent<Interactable>().OnInteract += who => user = who;
         farther.AddComponent<Interactable>().OnInteract += who => user = farther;
-        SoulBox box = new GameObject("SoulBox").AddComponent<SoulBox>();
-        player.RegisterInteractable(usable);
-        player.RegisterInteractable(farther);
-        player.RegisterSoulBox(box.gameObject);
-        Press("Interact", true);
-        Assert.Equal(player.gameObject, user);
-        Assert.Equal(player.gameObject, box.breaker);
+        SoulBox box = Blocker("Default", new Vector2(3f, 0f), 0.5f).AddComponent<SoulBox>();
+        box.magicEssence = 3;
+        foreach (GameObject obj in new[] { lever, farther, box.gameObject })
+        {
+            obj.GetComponent<CircleCollider2D>().isTrigger = true;
+        }
+        StagePickup pickup = Blocker("StageObject", new Vector2(9f, 0f), 0.1f).AddComponent<StagePickup>();
+        pickup.tag = "PickupMaterial";
+        pickup.commonMaterial = 10;
 
-        Gem near = Blocker("StageObject", new Vector2(0f, 1.5f), 0.1f).AddComponent<Gem>();
-        Gem far = Blocker("StageObject", new Vector2(0f, 3f), 0.1f).AddComponent<Gem>();
-        near.gameObject.tag = far.gameObject.tag = "Pickup";
+        // Touching all at x 2.5: one press uses the nearest lever and breaks the box
+        axes["LeftHorizontal"].value = 1f;
+        EngineLoop.Run(0.5f);
+        axes["LeftHorizontal"].value = 0f;
+        Press("Interact", true);
+        Press("Interact", false);
+        Assert.Equal(player.gameObject, user);
+        Assert.Equal(3, Data.GetPlayerMagicEssenceCount());
+        Assert.True(box == null);
+
+        // Walking on past the lever to within 2 of the pickup, which is collected once
+        axes["LeftHorizontal"].value = 1f;
+        EngineLoop.Run(1f);
+        axes["LeftHorizontal"].value = 0f;
         EngineLoop.Step();
-        Assert.Equal(player.gameObject, near.collector);
-        Assert.Null(far.collector);
+        Assert.Equal(10, Data.GetPlayerCommonMaterialCount());
+        Assert.True(pickup == null);
+        user = null;
+        Press("Interact", true);
+        Assert.Null(user);
     }
 
     [Fact]

@@ -5,6 +5,7 @@ using SeldaDex.Services.Broadcast;
 using SeldaDex.Views;
 using UnityEngine;
 using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
@@ -21,12 +22,19 @@ public class StageClearTests : IDisposable
     private readonly List<BroadcastInformation> notices;
     private readonly DynamicDataService data;
 
-    // The stage-clear window with every part the code looks up, activated as a scene load does:
-    // window and parts together, the window woken first.
     public StageClearTests()
     {
         StageWorld.Start(InputManager.BaseInput.InputJoystick);
-        window = new GameObject("StageClearWindow", typeof(RectTransform)).transform;
+        window = BuildWindow();
+        notices = StageWorld.Listen("StageOperate");
+        data = GameSystem.Instance.dynamicData;
+    }
+
+    // The stage-clear window with every part the code looks up, activated as a scene load does:
+    // window and parts together, the window woken first.
+    private static Transform BuildWindow()
+    {
+        Transform window = new GameObject("StageClearWindow", typeof(RectTransform)).transform;
         window.gameObject.SetActive(false);
         StageWorld.Child<Selectable>(window, "WindowContent");
         foreach (string box in new[] { "HealthBox", "PhysicBox", "MagicBox" })
@@ -63,8 +71,7 @@ public class StageClearTests : IDisposable
         StageWorld.Child<Button>(window, "WindowContent/ButtonArea/NextButton");
         window.gameObject.AddComponent<StageClearWindow>();
         window.gameObject.SetActive(true);
-        notices = StageWorld.Listen("StageOperate");
-        data = GameSystem.Instance.dynamicData;
+        return window;
     }
 
     public void Dispose()
@@ -177,5 +184,54 @@ public class StageClearTests : IDisposable
         EngineLoop.Run(0.3f);
         Assert.Equal("GameExit", system.Last().BroadcastContent);
         Assert.Equal(1f, Time.timeScale);
+    }
+
+    // Opens the clear window of the active stage scene and clicks one of its buttons.
+    private static Transform ClickClearWindow(string button)
+    {
+        Transform clear = GameObject.Find("StageClearWindow").transform;
+        WindowUtils.RequestStageClearWindow("StageFinishPanel");
+        EngineLoop.Run(3.1f);
+        StageWorld.Click(clear, "WindowContent/ButtonArea/" + button);
+        EngineLoop.Run(0.3f);
+        return clear;
+    }
+
+    [Fact]
+    public void NextGoesToTheRunsNextStageAndExitOrTheGuidesNextToTheMenu()
+    {
+        // The engine's part: the loading scene's controller, and the stage scene's windows and root
+        var loaded = new List<string>();
+        SceneManager.sceneLoaded += (scene, mode) => loaded.Add(scene.name);
+        AssetTable.Put("LoadingScene", (Action)(() => new GameObject("LoadingController").AddComponent<LoadingController>()));
+        AssetTable.Put("StageScene", (Action)(() =>
+        {
+            BuildWindow();
+            StageWorld.BuildConfirmWindow();
+            StageWorld.BuildStageRoot(new GameObject("Player"));
+        }));
+        PersistDataService persist = GameSystem.Instance.persistData;
+        persist.InitRandomStageList();
+        int first = persist.GetCurrentStage();
+        GameSystem.Instance.PutSceneLoadExtra("LoadStageMapIntroID", first);
+        StageWorld.BuildStageRoot(new GameObject("Player"));
+
+        // Next leaves the paused clear window for the run's next stage, running
+        ClickClearWindow("NextButton");
+        Assert.Equal(new[] { "LoadingScene", "StageScene" }, loaded);
+        Assert.NotEqual(first, persist.GetCurrentStage());
+        Assert.Equal((object)persist.GetCurrentStage(), GameSystem.Instance.GetSceneLoadExtra("LoadStageMapIntroID"));
+        Assert.Equal(1f, Time.timeScale);
+
+        ClickClearWindow("ExitButton");
+        StageWorld.Click(GameObject.Find("ConfirmWindow").transform, "WindowContent/ButtonArea/ConfirmButton");
+        EngineLoop.Run(0.3f);
+        Assert.Equal("MenuScene", SceneManager.GetActiveScene().name);
+
+        GameSystem.Instance.PutSceneLoadExtra("LoadStageMapIntroID", persist.GetGuideStage());
+        SceneManager.LoadScene("StageScene");
+        EngineLoop.Step();
+        ClickClearWindow("NextButton");
+        Assert.Equal("MenuScene", SceneManager.GetActiveScene().name);
     }
 }

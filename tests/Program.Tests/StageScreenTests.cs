@@ -77,6 +77,17 @@ internal static class StageWorld
         return root;
     }
 
+    // The stage's character manager and root view, the root holding the scene's player.
+    internal static StageCharacterManager BuildStageRoot(GameObject player)
+    {
+        StageCharacterManager characters = new GameObject("StageCharacterManager").AddComponent<StageCharacterManager>();
+        GameObject root = new GameObject("StageViewRoot", typeof(RectTransform));
+        root.SetActive(false);
+        root.AddComponent<StageViewRoot>().stagePlayer = player;
+        root.SetActive(true);
+        return characters;
+    }
+
     internal static PointerEventData Pointer(float x, float y)
     {
         return new PointerEventData(EventSystem.current) { position = new Vector2(x, y) };
@@ -154,8 +165,7 @@ public class StageScreenTests : IDisposable
         textPrefab.SetActive(false);
         textPrefab.AddComponent<Text>();
         AssetTable.Put("Prefabs/UIComponents/InfoTextItem", textPrefab);
-        StageCharacterManager characters = new GameObject("StageCharacterManager").AddComponent<StageCharacterManager>();
-        characters.PlayerCharacter = new GameObject("Player");
+        StageCharacterManager characters = StageWorld.BuildStageRoot(new GameObject("Player"));
         GameObject near = new GameObject("Near");
         near.transform.position = new Vector3(5f, 0f, 0f);
         GameObject far = new GameObject("Far");
@@ -164,7 +174,8 @@ public class StageScreenTests : IDisposable
         characters.PutDummyCharacter(far);
         Transform panel = new GameObject("DamageInfoPanel", typeof(RectTransform)).AddComponent<DamageInfoPanel>().transform;
 
-        EngineLoop.Step();
+        // The root put the player in at load: the character in range gets a launcher that follows
+        // it, and the player gets one once the map shows.
         EngineLoop.Step();
         Assert.Equal(1, panel.childCount);
         RectTransform launcher = (RectTransform)panel.GetChild(0);
@@ -172,10 +183,7 @@ public class StageScreenTests : IDisposable
         near.transform.position = new Vector3(30f, 0f, 0f);
         far.transform.position = new Vector3(3f, 0f, 0f);
         EngineLoop.Step();
-        Assert.Equal(1, panel.childCount);
         Assert.Equal(new Vector2(3f, 0.75f), launcher.anchoredPosition);
-
-        StageWorld.Send("StageMapOperate", "StageMapShow");
         EngineLoop.Step();
         EngineLoop.Step();
         Assert.Equal(2, panel.childCount);
@@ -327,8 +335,9 @@ public class StageScreenTests : IDisposable
         panel.menuVirtualButton = buttons["UIExit"];
         EngineLoop.Run(0.05f);
         Assert.False(panel.rightStick.gameObject.activeSelf);
-        StageWorld.Send("StageMapOperate", "StageMapShow");
-        EngineLoop.Step();
+        // The stage's root shows the map once every screen has started.
+        StageWorld.BuildStageRoot(new GameObject("Player"));
+        EngineLoop.Run(0.05f);
         Assert.Equal(WeaponConfig.weaponNameList[0], weaponText.text);
 
         panel.joystick.OnPointerDown(StageWorld.Pointer(0f, 25f));

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using SeldaDex.Services;
 using UnityEngine;
@@ -12,9 +13,12 @@ using Xunit;
 public class StartupTests
 {
     [Fact]
-    public void StartupFadesInSetsUpAndHandsOverToTheLoadingScene()
+    public void StartupFadesInSetsUpAndGoesOnToTheMenuThroughTheLoadingScene()
     {
         EngineLoop.Reset();
+        var loaded = new List<string>();
+        SceneManager.sceneLoaded += (scene, mode) => loaded.Add(scene.name);
+        AssetTable.Put("LoadingScene", (Action)(() => new GameObject("LoadingController").AddComponent<LoadingController>()));
         Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", Path.Combine(Path.GetTempPath(), "StartupTests", Guid.NewGuid().ToString("N")));
         File.WriteAllText(Path.Combine(Application.persistentDataPath, "GameSettings.json"), "{ \"inputType\": 2, \"musicVolume\": 2, \"effectVolume\": 1 }");
         GameObject flash = new GameObject("DodgeFlash");
@@ -47,13 +51,13 @@ public class StartupTests
         Assert.Equal(0.25f, GameObject.Find("AudioManager").transform.Find("GameSFX").GetComponent<AudioSource>().volume, 3);
         Assert.Equal("MenuScene", GameSystem.Instance.GetSceneLoadExtra("ForwardScene"));
 
-        // The loading scene waits for 1 s and the reverse fade.
+        // The loading scene waits for 1 s and the reverse fade, then goes on to the menu.
         EngineLoop.Run(2.9f);
-        Assert.NotEqual("LoadingScene", SceneManager.GetActiveScene().name);
+        Assert.Empty(loaded);
         Assert.True(music.isPlaying);
         EngineLoop.Run(0.2f);
         Assert.False(music.isPlaying);
-        Assert.Equal("LoadingScene", SceneManager.GetActiveScene().name);
+        Assert.Equal(new[] { "LoadingScene", "MenuScene" }, loaded);
         Assert.DoesNotContain(Debug.Logs, line => line.StartsWith("Exception:"));
     }
 
