@@ -161,6 +161,7 @@ public class MenuView : BaseView
     {
         if (buttonTimer.Done)
         {
+            GameSystem.Instance.dynamicData.ResetPlayerData();
             GameSystem.StartGame();
             buttonTimer.ResetTimer();
         }

@@ -92,8 +92,16 @@ public class MenuTheaterTests
         menu.SetActive(true);
         // Clicks count only 3 s after the menu loads; a second click within 3 s is ignored.
         EngineLoop.Run(3.1f);
+        // Start after a game begins from a new game's data, as the guide's start does.
+        DynamicDataService data = GameSystem.Instance.dynamicData;
+        data.PlayerDamageHealth(10f);
+        data.ChangePlayerMagicEssence(3);
+        data.UpgradeDamage();
         Click(menu.transform, "MenuView/ButtonArea/StartGameButton");
         Click(menu.transform, "MenuView/ButtonArea/StartGuideButton");
+        Assert.Equal(1f, data.GetPlayerHealthPercentage());
+        Assert.Equal(0, data.GetPlayerMagicEssenceCount());
+        Assert.Equal(0, data.GetDamageUpgrade());
         EngineLoop.Run(0.5f);
         Assert.Equal("TheaterScene", Extra("ForwardScene"));
         Assert.Null(Extra("LoadStageMapIntroID"));
