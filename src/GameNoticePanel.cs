@@ -130,7 +130,7 @@ public class GameNoticePanel : BaseView
         noticeText.text = contentStr;
 
         //避免首次出现过快
-        if (!isVisible && !IsAnimating)
+        if (!isVisible)
         {
             // If the panel is already visible, only the text changes and the countdown restarts.
             ShowView();
@@ -147,8 +147,8 @@ public class GameNoticePanel : BaseView
     /// </summary>
     void OnHideNotice()
     {
-        // A hide that arrives while the view is animating is dropped and not retried.
-        if (isVisible && !IsAnimating)
+        // A hide that arrives during the show fade fades the panel out from where it is.
+        if (isVisible)
         {
             HideView();
         }

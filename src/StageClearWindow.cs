@@ -510,11 +510,15 @@ public class StageClearWindow : ViewWindow
         rightElementSelector.UpdateViews();
         shieldElementSelector.UpdateViews();
 
-        // Every refresh, including one after each purchase, reselects the first status button for
-        // gamepad users, or the content root otherwise.
+        // Every refresh, including one after each purchase, reselects the tracked status button for
+        // gamepad users in part 0 (the other parts keep their own selection), or the content root
+        // for other devices.
         if (GameSystem.IsCurrentGamePad())
         {
-            statusButtonList[0].Select();
+            if (selectPartIndex == 0)
+            {
+                statusButtonList[statusSelectIndex].Select();
+            }
         }
         else
         {

@@ -123,6 +123,17 @@ public class ListViewTests
         adapter.NotifyDataChanged();
         Assert.Equal(3, slider.childCount);
         Assert.Equal("changed", Title(slider.GetChild(2)));
+
+        // Rows grown to 100 while scrolled to 300: rows 2-6 are drawn from the new top row's offset.
+        rows.Clear();
+        rows.AddRange(Rows(20));
+        adapter.NotifyDataChanged();
+        content.anchoredPosition = new Vector2(0f, 300f);
+        EngineLoop.Step();
+        Resources.Load<GameObject>(ArrowSelectListAdapter.ITEM_PREFAB_PATH).GetComponent<LayoutElement>().preferredHeight = 100f;
+        adapter.NotifyDataChanged();
+        Assert.Equal(-200f, ((RectTransform)slider).anchoredPosition.y);
+        Assert.Equal(grid ? 10 : 5, slider.childCount);
     }
 
     [Theory]
@@ -265,6 +276,27 @@ public class ListViewTests
         Assert.Equal("hello", text.text);
 
         EngineLoop.Run(1.5f);
+        Assert.False(view.isVisible);
+
+        // A notice that arrives during the hide fade shows again.
+        BroadcastService.Instance.BroadcastInformation(notice);
+        EngineLoop.Step();
+        while (view.isVisible)
+        {
+            EngineLoop.Step();
+        }
+        BroadcastService.Instance.BroadcastInformation(notice);
+        EngineLoop.Run(0.5f);
+        Assert.True(view.isVisible);
+
+        // A hide that arrives during the show fade of a notice that never fades still hides it.
+        BroadcastInformation hide = BroadcastInformation.CreateInformation("StageOperate", "StageHideNotice");
+        BroadcastService.Instance.BroadcastInformation(hide);
+        EngineLoop.Run(0.5f);
+        notice.PutFloatExtra("NoticeFadeTime", 0f);
+        BroadcastService.Instance.BroadcastInformation(notice);
+        BroadcastService.Instance.BroadcastInformation(hide);
+        EngineLoop.Run(0.5f);
         Assert.False(view.isVisible);
     }
 }

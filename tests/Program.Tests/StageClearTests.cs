@@ -167,6 +167,9 @@ public class StageClearTests : IDisposable
         Input.SetAxis("Vertical", -1f);
         EngineLoop.Run(70 / 60f);
         Assert.Equal(window.Find(Status + "ButtonArea/FullChargeButton").gameObject, EventSystem.current.currentSelectedGameObject);
+        // A refresh keeps the selection where the navigation is.
+        StageWorld.Send("UpgradeApply", "Default Message");
+        Assert.Equal(window.Find(Status + "ButtonArea/FullChargeButton").gameObject, EventSystem.current.currentSelectedGameObject);
         EngineLoop.Run(0.5f);
         Assert.True(window.Find(Elements + "RightBox/Frame").gameObject.activeSelf);
         EngineLoop.Run(2f);

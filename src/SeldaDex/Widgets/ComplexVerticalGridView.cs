@@ -273,6 +273,8 @@ namespace SeldaDex.Widgets
                     }
                 }
 
+                PutSliderIntoPosition(placeholderList[updateTopIndex].itemOffset);
+
                 return;
             }
 
@@ -368,8 +370,8 @@ namespace SeldaDex.Widgets
             }
 
             // A grid layout has one cell size, so every row is drawn at the average height. For
-            // example, rows of 100 and 140 give a height of 120.
-            cellSize.y /= placeholderList.Count;
+            // example, rows of 100 and 140 give a height of 120. With no rows the height stays 0.
+            cellSize.y /= Mathf.Max(placeholderList.Count, 1);
 
             sliderRoot.GetComponent<GridLayoutGroup>().cellSize = cellSize;
 

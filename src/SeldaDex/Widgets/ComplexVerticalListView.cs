@@ -205,7 +205,8 @@ namespace SeldaDex.Widgets
                 {
                     int initialPosition = FindIndexByPosition(listHeight - viewportHeight);
                     //Recycle Items simple add and remove
-                    for (int i = updateTillIndex; i < baseAdapter.GetCount(); i++)
+                    // Keeps only the active items that will be rebound, those below updateTillIndex.
+                    for (int i = activeDeque.Count; i > Mathf.Max(updateTillIndex - initialPosition, 0); i--)
                     {
                         PutItemIntoCache(activeDeque.DequeueTail());
                     }
@@ -247,7 +248,9 @@ namespace SeldaDex.Widgets
                 updateBottomIndex = Mathf.Min(updateBottomIndex + 1, baseAdapter.GetCount() - 1);
 
                 //Recycle Items simple add and remove
-                for (int i = updateTillIndex; i <= updateBottomIndex; i++)
+                // Keeps only the active items that will be rebound, those below updateTillIndex
+                // and within the new range.
+                for (int i = activeDeque.Count; i > Mathf.Max(Mathf.Min(updateTillIndex, updateBottomIndex + 1) - updateTopIndex, 0); i--)
                 {
                     //To fix the size change issues
                     PutItemIntoCache(activeDeque.DequeueTail());
@@ -268,6 +271,8 @@ namespace SeldaDex.Widgets
                     }
 
                 }
+
+                PutSliderIntoPosition(placeholderList[updateTopIndex].itemOffset);
 
                 return;
             }
