@@ -64,7 +64,7 @@ public class DamageInfoPanel : BaseView
     /// Enemy identifiers, dummy identifiers and the player's GetInstanceID all share one
     /// dictionary, so none of them may collide.
     /// </summary>
-    Dictionary<int, LauncherInfo>   launcherColloection;
+    Dictionary<int, LauncherInfo>   launcherCollection;
     Queue<LauncherInfo>             launcherQueue;
 
     ResourceURI launcherRes;
@@ -78,7 +78,7 @@ public class DamageInfoPanel : BaseView
 
         launcherRes = new ResourceURI("Prefabs/UIComponents/InfoLauncher", ResourceType.Build_in);
 
-        launcherColloection = new Dictionary<int, LauncherInfo>();
+        launcherCollection = new Dictionary<int, LauncherInfo>();
         launcherQueue = new Queue<LauncherInfo>();
     }
 
@@ -107,9 +107,9 @@ public class DamageInfoPanel : BaseView
         {
             GameObject playerObj = characterManager.PlayerCharacter;
 
-            foreach (int identifer in characterManager.enemyIdentifiers)
+            foreach (int enemyIdentifier in characterManager.enemyIdentifiers)
             {
-                GameObject enemyObj = characterManager.GetEnemyCharacter(identifer);
+                GameObject enemyObj = characterManager.GetEnemyCharacter(enemyIdentifier);
 
                 // A null enemy is skipped, and any launcher it already has stays until
                 // DeleteEnemyObject is called.
@@ -124,27 +124,27 @@ public class DamageInfoPanel : BaseView
                     if (position.magnitude < 12)
                     {
                         //识别记录
-                        if (!launcherColloection.ContainsKey(identifer))
+                        if (!launcherCollection.ContainsKey(enemyIdentifier))
                         {
                             // A launcher is picked only when none exists, so a character that
                             // stays in range keeps its queued texts.
-                            PickLauncher(identifer).followTarget = enemyObj.transform;
+                            PickLauncher(enemyIdentifier).followTarget = enemyObj.transform;
                         }
                     }
                     else
                     {
                         //移除记录
-                        if (launcherColloection.ContainsKey(identifer))
+                        if (launcherCollection.ContainsKey(enemyIdentifier))
                         {
-                            CacheLauncher(identifer);
+                            CacheLauncher(enemyIdentifier);
                         }
                     }
                 }
             }
 
-            foreach (int identifier in characterManager.dummyIdentifiers)
+            foreach (int dummyIdentifier in characterManager.dummyIdentifiers)
             {
-                GameObject dummyObj = characterManager.GetDummyCharacter(identifier);
+                GameObject dummyObj = characterManager.GetDummyCharacter(dummyIdentifier);
 
                 // Dummies follow the same 12 unit rule as enemies, in the same dictionary.
                 if (dummyObj != null)
@@ -155,17 +155,17 @@ public class DamageInfoPanel : BaseView
                     if (position.magnitude < 12)
                     {
                         //识别记录
-                        if (!launcherColloection.ContainsKey(identifier))
+                        if (!launcherCollection.ContainsKey(dummyIdentifier))
                         {
-                            PickLauncher(identifier).followTarget = dummyObj.transform;
+                            PickLauncher(dummyIdentifier).followTarget = dummyObj.transform;
                         }
                     }
                     else
                     {
                         //移除记录
-                        if (launcherColloection.ContainsKey(identifier))
+                        if (launcherCollection.ContainsKey(dummyIdentifier))
                         {
-                            CacheLauncher(identifier);
+                            CacheLauncher(dummyIdentifier);
                         }
                     }
                 }
@@ -173,9 +173,9 @@ public class DamageInfoPanel : BaseView
 
             // This loop only reads the dictionary. Adding or removing keys while iterating it
             // would throw.
-            foreach (int instID in launcherColloection.Keys)
+            foreach (int instID in launcherCollection.Keys)
             {
-                LauncherInfo info = launcherColloection[instID];
+                LauncherInfo info = launcherCollection[instID];
 
                 //跟随坐标
                 Vector3 followPos = info.followTarget.position;
@@ -212,7 +212,7 @@ public class DamageInfoPanel : BaseView
     /// </summary>
     public void DeleteEnemyObject(int id)
     {
-        if (launcherColloection.ContainsKey(id))
+        if (launcherCollection.ContainsKey(id))
         {
             CacheLauncher(id);
         }
@@ -223,7 +223,7 @@ public class DamageInfoPanel : BaseView
     /// </summary>
     public void DeleteDummyObject(int id)
     {
-        if (launcherColloection.ContainsKey(id))
+        if (launcherCollection.ContainsKey(id))
         {
             CacheLauncher(id);
         }
@@ -255,7 +255,7 @@ public class DamageInfoPanel : BaseView
         }
 
         // The indexer overwrites any existing entry for the same id.
-        launcherColloection[id] = info;
+        launcherCollection[id] = info;
 
         return info;
     }
@@ -266,7 +266,7 @@ public class DamageInfoPanel : BaseView
     void CacheLauncher(int id)
     {
         // The indexer throws for an unknown id, so every caller checks ContainsKey first.
-        LauncherInfo info = launcherColloection[id];
+        LauncherInfo info = launcherCollection[id];
 
         if (info.launcher != null)
         {
@@ -275,7 +275,7 @@ public class DamageInfoPanel : BaseView
             info.launcher.gameObject.SetActive(false);
         }
 
-        launcherColloection.Remove(info.instanceID);
+        launcherCollection.Remove(info.instanceID);
         launcherQueue.Enqueue(info);
     }
 
@@ -286,11 +286,11 @@ public class DamageInfoPanel : BaseView
     {
         // Text for an id without a launcher, such as one out of range or not yet registered, is
         // dropped.
-        if (launcherColloection.ContainsKey(id))
+        if (launcherCollection.ContainsKey(id))
         {
             Color color = Color.gray;
 
-            launcherColloection[id].launcher.ShowTextInfo(content, color);
+            launcherCollection[id].launcher.ShowTextInfo(content, color);
         }
     }
 
@@ -299,7 +299,7 @@ public class DamageInfoPanel : BaseView
     /// </summary>
     void ShowDamageInfo(int id, int type, string content)
     {
-        if (launcherColloection.ContainsKey(id))
+        if (launcherCollection.ContainsKey(id))
         {
             // Black is used when the type has no entry in the color map; the same applies to
             // reactions and statuses.
@@ -309,7 +309,7 @@ public class DamageInfoPanel : BaseView
                 color = GameSystem.Instance.persistData.elementColors[type];
             }
 
-            launcherColloection[id].launcher.ShowTextInfo(content, color);
+            launcherCollection[id].launcher.ShowTextInfo(content, color);
         }
     }
 
@@ -318,7 +318,7 @@ public class DamageInfoPanel : BaseView
     /// </summary>
     void ShowReactionInfo(int id, int type, string content)
     {
-        if (launcherColloection.ContainsKey(id))
+        if (launcherCollection.ContainsKey(id))
         {
             Color color = Color.black;
             if (GameSystem.Instance.persistData.reactionColors.ContainsKey(type))
@@ -326,7 +326,7 @@ public class DamageInfoPanel : BaseView
                 color = GameSystem.Instance.persistData.reactionColors[type];
             }
 
-            launcherColloection[id].launcher.ShowTextInfo(content, color);
+            launcherCollection[id].launcher.ShowTextInfo(content, color);
         }
     }
 
@@ -335,7 +335,7 @@ public class DamageInfoPanel : BaseView
     /// </summary>
     void ShowStatusInfo(int id, int type, string content)
     {
-        if (launcherColloection.ContainsKey(id))
+        if (launcherCollection.ContainsKey(id))
         {
             Color color = Color.black;
             if (GameSystem.Instance.persistData.statusColors.ContainsKey(type))
@@ -343,7 +343,7 @@ public class DamageInfoPanel : BaseView
                 color = GameSystem.Instance.persistData.statusColors[type];
             }
 
-            launcherColloection[id].launcher.ShowTextInfo(content, color);
+            launcherCollection[id].launcher.ShowTextInfo(content, color);
         }
     }
 
@@ -352,11 +352,11 @@ public class DamageInfoPanel : BaseView
     /// </summary>
     void ShowHealInfo(int id, string content)
     {
-        if (launcherColloection.ContainsKey(id))
+        if (launcherCollection.ContainsKey(id))
         {
             Color color = Color.green;
 
-            launcherColloection[id].launcher.ShowTextInfo(content, color);
+            launcherCollection[id].launcher.ShowTextInfo(content, color);
         }
     }
 

@@ -130,11 +130,11 @@ public class MenuController : BaseObject
         if (currentCase != null)
         {
             currentCase.ResetCase();
-            Vector3 currentCusor = currentCase.GetCurrentCusor();
+            Vector3 currentCursor = currentCase.GetCurrentCursor();
             // Keep the camera's own depth and move only x and y.
-            currentCusor.z = menuCamera.transform.position.z;
+            currentCursor.z = menuCamera.transform.position.z;
             // The camera snaps to the first point before the map fades in, so the jump is hidden.
-            menuCamera.transform.position = currentCusor;
+            menuCamera.transform.position = currentCursor;
             mapFadeAnimation.Play(isForward: true, OnMapShow);
         }
     }
@@ -143,15 +143,15 @@ public class MenuController : BaseObject
     {
         // Saved so the pass ends where it began, and the fade-out shows the same view as the
         // fade-in.
-        Vector3 startPos = currentCase.GetCurrentCusor();
+        Vector3 startPos = currentCase.GetCurrentCursor();
         startPos.z = menuCamera.transform.position.z;
         while (currentCase.HasNext())
         {
             currentCase.MoveNext();
-            Vector3 currentCusor = currentCase.GetCurrentCusor();
-            currentCusor.z = menuCamera.transform.position.z;
+            Vector3 currentCursor = currentCase.GetCurrentCursor();
+            currentCursor.z = menuCamera.transform.position.z;
 
-            yield return UpdateSingleScan(currentCusor);
+            yield return UpdateSingleScan(currentCursor);
         }
         yield return UpdateSingleScan(startPos);
         mapFadeAnimation.Play(isForward: false, OnMapHide);

@@ -106,7 +106,7 @@ public class MenuView : BaseView
                     // A positive y lowers the index, which moves toward StartGameButton in this
                     // list order.
                     int index = currentSelectButtonIndex - uiArrowY;
-                    OnButtonSelecChange(index);
+                    OnButtonSelectChange(index);
 
                     // Reset only after a move, so a held direction steps once every 0.25 seconds.
                     verticalSwitchTimer.ResetTimer();
@@ -115,7 +115,7 @@ public class MenuView : BaseView
         }
     }
 
-    private void OnButtonSelecChange(int index)
+    private void OnButtonSelectChange(int index)
     {
         if (currentSelectButtonIndex != index)
         {

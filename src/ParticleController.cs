@@ -23,7 +23,7 @@ public class ParticleController : MonoBehaviour
     /// <summary>
     /// Destroys the effect's object when a play finishes.
     /// </summary>
-    public void SetupAutoDestory()
+    public void SetupAutoDestroy()
     {
         autoDestroy = true;
     }

@@ -1074,7 +1074,7 @@ public class PlayerController : BaseCharacterController, IOverwhelming
             GameObject flash = GameSystem.CreateObject(flashRes);
             flash.transform.position = transform.position;
             ParticleController effectCtrl = flash.GetComponent<ParticleController>();
-            effectCtrl.SetupAutoDestory();
+            effectCtrl.SetupAutoDestroy();
             effectCtrl.StartPlay();
 
             // 触发闪烁冷却
@@ -1177,7 +1177,7 @@ public class PlayerController : BaseCharacterController, IOverwhelming
                 effect.transform.position = transform.position;
                 ParticleController ctrl = effect.GetComponent<ParticleController>();
                 ctrl.RegisterFinishCallback(OnAfterDeath);
-                ctrl.SetupAutoDestory();
+                ctrl.SetupAutoDestroy();
                 ctrl.StartPlay();
                 // 关闭角色渲染
                 avatarSprite.color = Color.clear;

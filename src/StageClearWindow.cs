@@ -38,7 +38,7 @@ public class StageClearWindow : ViewWindow
     private Button healButton;
     private Button fullHealButton;
     private Button repairButton;
-    private Button fullReapirButton;
+    private Button fullRepairButton;
     private Button chargeButton;
     private Button fullChargeButton;
     /// <summary>
@@ -134,13 +134,13 @@ public class StageClearWindow : ViewWindow
         this.repairButton = FindComponent<Button>("WindowContent/LeftArea/PlayerStatusBox/ButtonArea/SingleRepairButton");
         this.chargeButton = FindComponent<Button>("WindowContent/LeftArea/PlayerStatusBox/ButtonArea/SingleChargeButton");
         this.fullHealButton = FindComponent<Button>("WindowContent/LeftArea/PlayerStatusBox/ButtonArea/FullHealButton");
-        this.fullReapirButton = FindComponent<Button>("WindowContent/LeftArea/PlayerStatusBox/ButtonArea/FullRepairButton");
+        this.fullRepairButton = FindComponent<Button>("WindowContent/LeftArea/PlayerStatusBox/ButtonArea/FullRepairButton");
         this.fullChargeButton = FindComponent<Button>("WindowContent/LeftArea/PlayerStatusBox/ButtonArea/FullChargeButton");
         statusButtonList.Add(healButton);
         statusButtonList.Add(repairButton);
         statusButtonList.Add(chargeButton);
         statusButtonList.Add(fullHealButton);
-        statusButtonList.Add(fullReapirButton);
+        statusButtonList.Add(fullRepairButton);
         statusButtonList.Add(fullChargeButton);
         this.essenceBox = FindComponent<TextBox>("WindowContent/LeftArea/EssenceBox/TextBox");
         this.statusFrame = FindComponent<Image>("WindowContent/LeftArea/Frame");
@@ -172,7 +172,7 @@ public class StageClearWindow : ViewWindow
         repairButton.SetupButtonListener(OnAddPhyShieldButtonClick);
         chargeButton.SetupButtonListener(OnAddMagShieldButtonClick);
         fullHealButton.SetupButtonListener(OnFullHealButtonClick);
-        fullReapirButton.SetupButtonListener(OnFullReapirButtonClick);
+        fullRepairButton.SetupButtonListener(OnFullRepairButtonClick);
         fullChargeButton.SetupButtonListener(OnFullChargeButtonClick);
     }
 
@@ -762,7 +762,7 @@ public class StageClearWindow : ViewWindow
         }
     }
 
-    private void OnFullReapirButtonClick()
+    private void OnFullRepairButtonClick()
     {
         int healthCost = dynamicData.CheckPhysicShieldRecoverEssence();
         if (healthCost > 0)

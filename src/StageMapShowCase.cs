@@ -27,7 +27,7 @@ public class StageMapShowCase : MonoBehaviour
     /// <summary>
     /// World position of the point under the cursor.
     /// </summary>
-    public Vector3 GetCurrentCusor()
+    public Vector3 GetCurrentCursor()
     {
         return transform.GetChild(cursor).position;
     }

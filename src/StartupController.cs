@@ -28,7 +28,7 @@ public class StartupController : BaseObject
         fadeAnimation = new ImageFadeAnimation(sceneMask);
         fadeAnimation.SetupDuration(2.0f);
         fadeAnimation.SetupAlpha(1.0f, 0.0f);
-        fadeAnimation.Play(true, OnStarupShow);
+        fadeAnimation.Play(true, OnStartupShow);
     }
 
     protected override void OnStart()
@@ -72,7 +72,7 @@ public class StartupController : BaseObject
         AudioManager.Instance.SetupMusicVolume(musicVolume);
         AudioManager.Instance.SetupEffectVolume(effectVolume);
     }
-    private void OnStarupShow()
+    private void OnStartupShow()
     {
         // MenuScene is handed to the loading scene as ForwardScene.
         GameSystem.Instance.PutSceneLoadExtra("ForwardScene", "MenuScene");

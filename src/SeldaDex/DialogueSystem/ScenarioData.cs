@@ -110,7 +110,7 @@ namespace SeldaDex.DialogueSystem
     {
         public const int ENUM_NODE_TYPE_PLAIN = 0;
 
-        public const int ENUM_NODE_TYPE_DESICIION = 1;
+        public const int ENUM_NODE_TYPE_DECISION = 1;
 
         public ScenarioNode(int id)
         {
