@@ -57,23 +57,23 @@ public class GameOptionWindow : ViewWindow
             inputDropdown.options.Add(item);
         }
 
-        string empty = GlobalConfigs.GameInputTypeNameList[GameSystem.Instance.gameConfigs.inputType];
+        string inputTypeName = GlobalConfigs.GameInputTypeNameList[GameSystem.Instance.gameConfigs.inputType];
         // Dropdown indices differ from config indices, so values are matched by name.
-        int num = platformInputList.IndexOf(empty);
-        if (num < 0)
+        int dropdownIndex = platformInputList.IndexOf(inputTypeName);
+        if (dropdownIndex < 0)
         {
             // If the saved input type is not offered, fall back to the first offered one and save
             // at once.
-            empty = platformInputList[0];
-            num = 0;
-            int index = GlobalConfigs.GameInputTypeNameList.IndexOf(empty);
-            GameSystem.Instance.ChangeInputType(index);
+            inputTypeName = platformInputList[0];
+            dropdownIndex = 0;
+            int inputType = GlobalConfigs.GameInputTypeNameList.IndexOf(inputTypeName);
+            GameSystem.Instance.ChangeInputType(inputType);
             GameSystem.Instance.UpdateGameConfiguration();
         }
 
-        inputDropdown.value = num;
+        inputDropdown.value = dropdownIndex;
         // The caption is set explicitly along with the value.
-        inputDropdown.captionText.text = platformInputList[num];
+        inputDropdown.captionText.text = platformInputList[dropdownIndex];
 
         musicVolumeGroup.SetToggleSelected(GameSystem.Instance.gameConfigs.musicVolume, true);
         effectVolumeGroup.SetToggleSelected(GameSystem.Instance.gameConfigs.effectVolume, true);
@@ -110,9 +110,9 @@ public class GameOptionWindow : ViewWindow
 
     private void OnInputChange(int index)
     {
-        string empty = platformInputList[index];
-        int index2 = GlobalConfigs.GameInputTypeNameList.IndexOf(empty);
-        GameSystem.Instance.ChangeInputType(index2);
+        string inputTypeName = platformInputList[index];
+        int inputType = GlobalConfigs.GameInputTypeNameList.IndexOf(inputTypeName);
+        GameSystem.Instance.ChangeInputType(inputType);
         // The input type may have switched between gamepad and not, so navigation is rebuilt.
         UpdateNavigation();
     }

@@ -213,8 +213,8 @@ public class InfoLauncher : BaseObject
 
         // The count is read up front because each CacheTextItem call removes one entry from
         // activeTextList.
-        int   num = activeTextList.Count;
-        for (int i = 0; i < num; i++)
+        int   activeCount = activeTextList.Count;
+        for (int i = 0; i < activeCount; i++)
         {
             CacheTextItem(activeTextList.GetLast());
         }

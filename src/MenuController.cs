@@ -115,8 +115,8 @@ public class MenuController : BaseObject
 
         if (mapShowCases.Count > 0)
         {
-            int num = NumberUtils.RandomInteger(mapShowCases.Count - 1);
-            currentCase = mapShowCases[num];
+            int caseIndex = NumberUtils.RandomInteger(mapShowCases.Count - 1);
+            currentCase = mapShowCases[caseIndex];
             currentCase.SetActive(value: true);
         }
     }

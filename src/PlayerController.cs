@@ -460,9 +460,9 @@ public class PlayerController : BaseCharacterController, IOverwhelming
             // is applied on every call, for both hands.
             if (WeaponConfig.CheckCloseWeapon(leftType))
             {
-                Vector3 pos = Vector3.zero;
-                pos.z = -90.0f;
-                leftWeaponController.transform.localEulerAngles = pos;
+                Vector3 angles = Vector3.zero;
+                angles.z = -90.0f;
+                leftWeaponController.transform.localEulerAngles = angles;
 
                 // The slash callback is hooked onto the weapon effect at 0.05, and it is what
                 // clears isPreAtk for melee.
@@ -474,9 +474,9 @@ public class PlayerController : BaseCharacterController, IOverwhelming
             }
             else
             {
-                Vector3 pos = Vector3.zero;
-                pos.z = -90.0f;
-                leftWeaponController.transform.localEulerAngles = pos;
+                Vector3 angles = Vector3.zero;
+                angles.z = -90.0f;
+                leftWeaponController.transform.localEulerAngles = angles;
             }
 
             int rightType = dynamicData.GetPlayerRightWeaponType();
@@ -497,9 +497,9 @@ public class PlayerController : BaseCharacterController, IOverwhelming
 
             if (WeaponConfig.CheckCloseWeapon(rightType))
             {
-                Vector3 pos = Vector3.zero;
-                pos.z = -90.0f;
-                rightWeaponController.transform.localEulerAngles = pos;
+                Vector3 angles = Vector3.zero;
+                angles.z = -90.0f;
+                rightWeaponController.transform.localEulerAngles = angles;
 
                 rightWeaponController.weaponFX.RegisterEvent(0.05f, RightSlashCallback);
             }
@@ -509,9 +509,9 @@ public class PlayerController : BaseCharacterController, IOverwhelming
             }
             else
             {
-                Vector3 pos = Vector3.zero;
-                pos.z = -90.0f;
-                rightWeaponController.transform.localEulerAngles = pos;
+                Vector3 angles = Vector3.zero;
+                angles.z = -90.0f;
+                rightWeaponController.transform.localEulerAngles = angles;
             }
         }
 

@@ -194,23 +194,23 @@ public class StageClearWindow : ViewWindow
         // Six elements, numbered 0 to 5. elementLongNameList needs at least six names.
         for (int i = 0; i <= 5; i++)
         {
-            BaseItemData data1 = new BaseItemData();
-            data1.number = i;
-            data1.identifier = "ElementIcon_";
-            data1.title = ElementConfig.elementLongNameList[i];
-            leftElementData.Add(data1);
+            BaseItemData leftData = new BaseItemData();
+            leftData.number = i;
+            leftData.identifier = "ElementIcon_";
+            leftData.title = ElementConfig.elementLongNameList[i];
+            leftElementData.Add(leftData);
 
-            BaseItemData data2 = new BaseItemData();
-            data2.number = i;
-            data2.identifier = "ElementIcon_";
-            data2.title = ElementConfig.elementLongNameList[i];
-            rightElementData.Add(data2);
+            BaseItemData rightData = new BaseItemData();
+            rightData.number = i;
+            rightData.identifier = "ElementIcon_";
+            rightData.title = ElementConfig.elementLongNameList[i];
+            rightElementData.Add(rightData);
 
-            BaseItemData data3 = new BaseItemData();
-            data3.number = i;
-            data3.identifier = "ElementIcon_";
-            data3.title = ElementConfig.elementLongNameList[i];
-            shieldElementData.Add(data3);
+            BaseItemData shieldData = new BaseItemData();
+            shieldData.number = i;
+            shieldData.identifier = "ElementIcon_";
+            shieldData.title = ElementConfig.elementLongNameList[i];
+            shieldElementData.Add(shieldData);
         }
         leftElementSelector.SetupData(leftElementData);
         leftElementSelector.itemSelectListener += OnLeftElementChange;
@@ -603,9 +603,9 @@ public class StageClearWindow : ViewWindow
         for(int i = 0; i < 4; i++)
         {
             int randomIndex = NumberUtils.RandomInteger(upgradeList.Count - 1, 0);
-            int selectedIndex = upgradeList[randomIndex];
+            int upgradeType = upgradeList[randomIndex];
 
-            upgradeBoxList[i].SetupUpgradeType(selectedIndex);
+            upgradeBoxList[i].SetupUpgradeType(upgradeType);
             upgradeBoxList[i].NotifyUpdate();
 
             upgradeList.RemoveAt(randomIndex);
@@ -764,14 +764,14 @@ public class StageClearWindow : ViewWindow
 
     private void OnFullRepairButtonClick()
     {
-        int healthCost = dynamicData.CheckPhysicShieldRecoverEssence();
-        if (healthCost > 0)
+        int repairCost = dynamicData.CheckPhysicShieldRecoverEssence();
+        if (repairCost > 0)
         {
-            dynamicData.ChangePlayerMagicEssence(-healthCost);
+            dynamicData.ChangePlayerMagicEssence(-repairCost);
             dynamicData.PlayerResetPhysicShield();
             NotifyUpdate();
         }
-        else if (healthCost == 0)
+        else if (repairCost == 0)
         {
             GameSystem.ShowGameNotice("物理护盾完好", 2.0f);
         }
@@ -783,14 +783,14 @@ public class StageClearWindow : ViewWindow
 
     private void OnFullChargeButtonClick()
     {
-        int healthCost = dynamicData.CheckMagicShieldRecoverEssence();
-        if (healthCost > 0)
+        int chargeCost = dynamicData.CheckMagicShieldRecoverEssence();
+        if (chargeCost > 0)
         {
-            dynamicData.ChangePlayerMagicEssence(-healthCost);
+            dynamicData.ChangePlayerMagicEssence(-chargeCost);
             dynamicData.PlayerResetMagicShield();
             NotifyUpdate();
         }
-        else if (healthCost == 0)
+        else if (chargeCost == 0)
         {
             GameSystem.ShowGameNotice("魔法护盾完好", 2.0f);
         }

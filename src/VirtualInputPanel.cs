@@ -145,26 +145,26 @@ public class VirtualInputPanel : BaseObject
     /// </summary>
     private void UpdateWeaponInfo()
     {
-        int axeType;
-        int eleType;
+        int weaponType;
+        int elementType;
 
         if (isLeftHand == true)
         {
-            axeType = GameSystem.Instance.dynamicData.GetPlayerLeftWeaponType();
-            eleType = GameSystem.Instance.dynamicData.GetPlayerLeftElement();
+            weaponType = GameSystem.Instance.dynamicData.GetPlayerLeftWeaponType();
+            elementType = GameSystem.Instance.dynamicData.GetPlayerLeftElement();
         }
         else
         {
-            axeType = GameSystem.Instance.dynamicData.GetPlayerRightWeaponType();
-            eleType = GameSystem.Instance.dynamicData.GetPlayerRightElement();
+            weaponType = GameSystem.Instance.dynamicData.GetPlayerRightWeaponType();
+            elementType = GameSystem.Instance.dynamicData.GetPlayerRightElement();
         }
 
         string atlas = "CommonIcon";
-        string iconTag = string.Format("{0}{1}", "WeaponIcon_", axeType);
-        string eleTag = string.Format("{0}{1}", "ElementIcon_", eleType);
+        string iconTag = string.Format("{0}{1}", "WeaponIcon_", weaponType);
+        string eleTag = string.Format("{0}{1}", "ElementIcon_", elementType);
 
         weaponIcon.sprite = GameSystem.Instance.atlasService.GetSprite(atlas, iconTag);
-        weaponText.text = WeaponConfig.weaponNameList[axeType];
+        weaponText.text = WeaponConfig.weaponNameList[weaponType];
         elementIcon.IconSprite = GameSystem.Instance.atlasService.GetSprite(atlas, eleTag);
     }
 

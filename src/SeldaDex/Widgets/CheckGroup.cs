@@ -22,10 +22,10 @@ namespace SeldaDex.Widgets
         /// Turns the toggle at index on or off without raising OnGroupChange; turning one on turns
         /// the others off.
         /// </summary>
-        public void SetToggleSelected(int index, bool p)
+        public void SetToggleSelected(int index, bool selected)
         {
             List<Toggle> list = GetToggles();
-            if (p)
+            if (selected)
             {
                 for (int i = 0; i < list.Count; i++)
                 {

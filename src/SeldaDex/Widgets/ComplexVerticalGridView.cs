@@ -108,12 +108,12 @@ namespace SeldaDex.Widgets
                 RecycleItem itemTail = activeDeque.PeekTail();
                 // placeholderList holds one entry per row, so an item index is turned into its row
                 // before lookup.
-                int itemCurrentRow = itemTail.itemIndex / colCount;
+                int itemTailRow = itemTail.itemIndex / colCount;
 
                 // Rows are appended while the last active item is not the final item and its row
                 // starts above the viewport's bottom edge.
                 if (itemTail.itemIndex < baseAdapter.GetCount() - 1
-                    && placeholderList[itemCurrentRow].itemOffset < currSliderPosition + viewportHeight)
+                    && placeholderList[itemTailRow].itemOffset < currSliderPosition + viewportHeight)
                 {
                     int updateTillIndex = FindIndexByPosition(currSliderPosition + viewportHeight);
                     // One extra row below the visible edge is kept as a buffer, clamped to the
@@ -121,7 +121,7 @@ namespace SeldaDex.Widgets
                     updateTillIndex = Mathf.Min(updateTillIndex + 1, rowCount - 1);
 
                     // Scroll Up
-                    for (int i = itemCurrentRow + 1; i <= updateTillIndex; i++)
+                    for (int i = itemTailRow + 1; i <= updateTillIndex; i++)
                     {
                         for (int j = 0; j < colCount; j++)
                         {
@@ -134,18 +134,18 @@ namespace SeldaDex.Widgets
                 }
 
                 RecycleItem itemHead = activeDeque.PeekHead();
-                int itemCurrentRow2 = itemHead.itemIndex / colCount;
+                int itemHeadRow = itemHead.itemIndex / colCount;
 
                 // The head row is off screen once the row after it starts above the viewport's top
                 // edge.
                 if (itemHead.itemIndex >= 0
-                    && placeholderList[itemCurrentRow2 + 1].itemOffset < currSliderPosition)
+                    && placeholderList[itemHeadRow + 1].itemOffset < currSliderPosition)
                 {
                     int updateTillIndex = FindIndexByPosition(currSliderPosition);
                     // One row above the visible top is kept as a buffer.
                     updateTillIndex = Mathf.Max(updateTillIndex - 1, 0);
 
-                    for (int i = itemCurrentRow2; i < updateTillIndex; i++)
+                    for (int i = itemHeadRow; i < updateTillIndex; i++)
                     {
                         for (int j = 0; j < colCount; j++)
                         {
@@ -163,16 +163,16 @@ namespace SeldaDex.Widgets
             else if (currSliderPosition < lastSliderPosition)
             {
                 RecycleItem itemHead = activeDeque.PeekHead();
-                int itemCurrentRow = itemHead.itemIndex / colCount;
+                int itemHeadRow = itemHead.itemIndex / colCount;
                 
                 if (itemHead.itemIndex > 0
-                    && placeholderList[itemCurrentRow + 1].itemOffset > currSliderPosition)
+                    && placeholderList[itemHeadRow + 1].itemOffset > currSliderPosition)
                 {
                     int updateTillIndex = FindIndexByPosition(currSliderPosition);
                     updateTillIndex = Mathf.Max(updateTillIndex - 1, 0);
 
                     // Scroll Down
-                    for (int i = itemCurrentRow - 1; i >= updateTillIndex; i--)
+                    for (int i = itemHeadRow - 1; i >= updateTillIndex; i--)
                     {
                         // Columns go right to left because each item is pushed onto the head, so
                         // the row ends up in left-to-right order.
@@ -188,14 +188,14 @@ namespace SeldaDex.Widgets
                 }
 
                 RecycleItem itemTail = activeDeque.PeekTail();
-                int itemCurrentRow2 = itemTail.itemIndex / colCount;
+                int itemTailRow = itemTail.itemIndex / colCount;
 
-                if (itemTail.itemIndex < baseAdapter.GetCount() && placeholderList[itemCurrentRow2].itemOffset > currSliderPosition + viewportHeight)
+                if (itemTail.itemIndex < baseAdapter.GetCount() && placeholderList[itemTailRow].itemOffset > currSliderPosition + viewportHeight)
                 {
                     int updateTillIndex = FindIndexByPosition(currSliderPosition + viewportHeight);
                     updateTillIndex = Mathf.Min(updateTillIndex + 1, rowCount - 1);
 
-                    for (int i = itemCurrentRow2; i >= updateTillIndex + 1; i--)
+                    for (int i = itemTailRow; i >= updateTillIndex + 1; i--)
                     {
                         for (int j = colCount - 1; j >= 0; j--)
                         {

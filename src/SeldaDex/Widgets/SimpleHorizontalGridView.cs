@@ -56,10 +56,10 @@ namespace SeldaDex.Widgets
 
         protected override void InitializeContainer()
         {
-            // itemWidth here is the height left for the rows. For example, a viewport 400 high
+            // itemHeight is the height left for the rows. For example, a viewport 400 high
             // with padding 10 + 10, spacing.y 5 and rowCount 4 gives (400 - 20 - 15) / 4 = 91.25.
-            float itemWidth = scrollRect.viewport.rect.height - paddingOffset.top - paddingOffset.bottom - spacing.y * (rowCount - 1);
-            itemSize.y = itemWidth / rowCount;
+            float itemHeight = scrollRect.viewport.rect.height - paddingOffset.top - paddingOffset.bottom - spacing.y * (rowCount - 1);
+            itemSize.y = itemHeight / rowCount;
 
             var defaultPivot = new Vector2(0, 1);
 
