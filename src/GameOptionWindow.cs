@@ -29,8 +29,8 @@ public class GameOptionWindow : ViewWindow
     {
         base.PreLoad();
         platformInputList = new List<string>();
-        // Only one input type is offered: entry 2 of the global name list.
-        platformInputList.Add(GlobalConfigs.GameInputTypeNameList[2]);
+        // Only one input type is offered: touch.
+        platformInputList.Add(GlobalConfigs.GameInputTypeNameList[InputManager.BaseInput.InputTouch]);
     }
 
     protected override void LoadViews()

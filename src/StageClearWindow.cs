@@ -321,7 +321,7 @@ public class StageClearWindow : ViewWindow
             LogUtils.LogNotice("Operate Element");
             if (elementSelectIndex != targetIndex)
             {
-                if (targetIndex >= 0 && targetIndex < 3)
+                if (targetIndex >= 0 && targetIndex < elementSelectorList.Count)
                 {
                     elementSelectorFrameList[elementSelectIndex].gameObject.SetActive(false);
                     elementSelectorFrameList[targetIndex].gameObject.SetActive(true);

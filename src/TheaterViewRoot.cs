@@ -76,14 +76,14 @@ public class TheaterViewRoot : BaseView
         broadcastService.BroadcastInformation(msg);
     }
     /// <summary>
-    /// Follows the first connection of each node until it reaches a node of type 1 or one with no
+    /// Follows the first connection of each node until it reaches a decision node or one with no
     /// connections, then activates that node; a null current node does nothing.
     /// </summary>
     private void OnSkipCurrentNode()
     {
         while (currentNode != null)
         {
-            if (currentNode.nodeType == 1)
+            if (currentNode.nodeType == ScenarioNode.ENUM_NODE_TYPE_DECISION)
             {
                 ExecuteNext(OnActivateNode);
                 break;

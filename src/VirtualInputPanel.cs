@@ -80,7 +80,7 @@ public class VirtualInputPanel : BaseObject
 
         GameInput.OnUpdate += UpdateVirtualInput;
 
-        RegisterUpdateFunction(0, UpdateVirtualInput);
+        RegisterUpdateFunction(GameExecuteOrder.Default, UpdateVirtualInput);
     }
 
     protected override void OnStart()
