@@ -11,7 +11,7 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// The recycle lists and simple list views (issue 2), and the window and broadcast rules they rest on.
+/// The recycle lists and simple list views, and the window and broadcast rules they rest on.
 /// </summary>
 public class ListViewTests
 {

@@ -5,7 +5,7 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// LocalizationText with the LocalizationManager and the shipped zh-CN layer (issue 2).
+/// LocalizationText with the LocalizationManager and the shipped zh-CN layer.
 /// </summary>
 public class LocalizationTests
 {

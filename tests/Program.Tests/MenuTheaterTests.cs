@@ -13,7 +13,7 @@ using Xunit;
 using static StageWorld;
 
 /// <summary>
-/// Main menu, menu background, options, intro theater and loadout windows (issue 3), played the
+/// Main menu, menu background, options, intro theater and loadout windows, played the
 /// way the engine would: the scene objects are built with the names the code looks up and frames
 /// are stepped.
 /// </summary>
@@ -116,7 +116,7 @@ public class MenuTheaterTests
         Click(menu.transform, "MenuView/ButtonArea/StartGuideButton");
         Assert.Equal(0, GameSystem.Instance.dynamicData.GetPlayerMagicEssenceCount());
         Assert.Equal("StageScene", Extra("ForwardScene"));
-        Assert.Equal((object)GameSystem.Instance.persistData.GetGuideStage(), Extra("LoadStageMapIntroID"));
+        Assert.Equal(GameSystem.Instance.persistData.GetGuideStage(), Extra("LoadStageMapIntroID"));
 
         StartWorld(InputManager.BaseInput.InputTouch);
         menu = BuildMenu(0);
@@ -197,7 +197,7 @@ public class MenuTheaterTests
     [Fact]
     public void OptionsFallBackToTheOfferedInputSetVolumesAndSaveOnConfirm()
     {
-        // Keyboard (0) is saved but only entry 2 is offered.
+        // Keyboard (0) is saved but only touch is offered.
         StartWorld(InputManager.BaseInput.InputKeyboard);
         GameObject menu = BuildMenu(0);
         Transform window = Child<Selectable>(menu.transform, "OptionWindow/WindowContent").transform.parent;
@@ -217,10 +217,10 @@ public class MenuTheaterTests
         menu.SetActive(true);
 
         string settings = Path.Combine(Application.persistentDataPath, "GameSettings.json");
-        Assert.Equal(2, JsonConvert.DeserializeObject<GameConfigs>(File.ReadAllText(settings)).inputType);
-        Assert.Equal(GlobalConfigs.GameInputTypeNameList[2], dropdown.options[0].text);
+        Assert.Equal(InputManager.BaseInput.InputTouch, JsonConvert.DeserializeObject<GameConfigs>(File.ReadAllText(settings)).inputType);
+        Assert.Equal(GlobalConfigs.GameInputTypeNameList[InputManager.BaseInput.InputTouch], dropdown.options[0].text);
         Assert.Single(dropdown.options);
-        Assert.Equal(GlobalConfigs.GameInputTypeNameList[2], dropdown.captionText.text);
+        Assert.Equal(GlobalConfigs.GameInputTypeNameList[InputManager.BaseInput.InputTouch], dropdown.captionText.text);
         Assert.True(music[4].isOn);
 
         // With the gamepad the focus shows: the window takes it and the menu gets it back on close.
@@ -334,7 +334,7 @@ public class MenuTheaterTests
 
         Click(theater.transform, "PlayerInit/ContentArea/ConfirmButton");
         Assert.Equal("StageScene", Extra("ForwardScene"));
-        Assert.Equal((object)GameSystem.Instance.persistData.GetCurrentStage(), Extra("LoadStageMapIntroID"));
+        Assert.Equal(GameSystem.Instance.persistData.GetCurrentStage(), Extra("LoadStageMapIntroID"));
         EngineLoop.Run(1.1f);
         Assert.Equal("LoadingScene", SceneManager.GetActiveScene().name);
         Assert.False(Channel("GameBGM").isPlaying);

@@ -7,7 +7,7 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// The player character (issue 5): PlayerController on its stage object, driven through the
+/// The player character: PlayerController on its stage object, driven through the
 /// input channels, with its prefabs registered in the asset table.
 /// </summary>
 public class PlayerTests

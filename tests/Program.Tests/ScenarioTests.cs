@@ -6,7 +6,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The scenario system (issue 2): DialogueSystem with the SignalManager, driven by NodeOperate
+/// The scenario system: DialogueSystem with the SignalManager, driven by NodeOperate
 /// broadcasts.
 /// </summary>
 public class ScenarioTests

@@ -10,7 +10,7 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// The stage finish panel, the stage-clear window and its upgrade boxes (issue 4).
+/// The stage finish panel, the stage-clear window and its upgrade boxes.
 /// </summary>
 public class StageClearTests : IDisposable
 {
@@ -223,7 +223,7 @@ public class StageClearTests : IDisposable
         ClickClearWindow("NextButton");
         Assert.Equal(new[] { "LoadingScene", "StageScene" }, loaded);
         Assert.NotEqual(first, persist.GetCurrentStage());
-        Assert.Equal((object)persist.GetCurrentStage(), GameSystem.Instance.GetSceneLoadExtra("LoadStageMapIntroID"));
+        Assert.Equal(persist.GetCurrentStage(), GameSystem.Instance.GetSceneLoadExtra("LoadStageMapIntroID"));
         Assert.Equal(1f, Time.timeScale);
 
         ClickClearWindow("ExitButton");

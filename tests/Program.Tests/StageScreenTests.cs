@@ -95,7 +95,7 @@ internal static class StageWorld
 }
 
 /// <summary>
-/// The stage's status, damage text, notice, pause, game-over and touch screens (issue 4).
+/// The stage's status, damage text, notice, pause, game-over and touch screens.
 /// </summary>
 public class StageScreenTests : IDisposable
 {

@@ -8,7 +8,7 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// The start-up scene (issue 3) and the player's refill rule, played as the engine would.
+/// The start-up scene and the player's refill rule, played as the engine would.
 /// </summary>
 public class StartupTests
 {

@@ -1,4 +1,4 @@
-// Imported by first-commit files but holding no type of its own; declared so the using compiles.
+// Imported by the localization data but holding no type of its own; declared so the using compiles.
 namespace SeldaDex.Tools
 {
 }
