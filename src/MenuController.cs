@@ -191,7 +191,7 @@ public class MenuController : BaseObject
 
     private void ReceiveBroadcast(BroadcastInformation msg)
     {
-        if (!(msg.BroadcastAction == "GameSystemOperate"))
+        if (msg.BroadcastAction != "GameSystemOperate")
         {
             return;
         }

@@ -568,11 +568,9 @@ public class StageClearWindow : ViewWindow
             healthBar.ChangeSprite(GameSystem.Instance.atlasService.GetSprite(sprite_identifier, icon_identifier));
         }
 
-        healthPercentage = dynamicData.GetPhysicShieldPercentage();
-        phyShieldBar.ChangeValue(healthPercentage);
+        phyShieldBar.ChangeValue(dynamicData.GetPhysicShieldPercentage());
 
-        healthPercentage = dynamicData.GetMagicShieldPercentage();
-        magShieldBar.ChangeValue(healthPercentage);
+        magShieldBar.ChangeValue(dynamicData.GetMagicShieldPercentage());
     }
 
     private void UpdatePlayerElementInfo()

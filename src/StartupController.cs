@@ -67,8 +67,8 @@ public class StartupController : BaseObject
         int effectGrade = GameSystem.Instance.gameConfigs.effectVolume;
         // Each volume grade is scaled by 0.25 before conversion to decibels, so grade 4 gives
         // linear 1.0 and grade 2 gives 0.5.
-        float musicVolume = AudioUtils.LinearToDecibel((float)musicGrade * 0.25f);
-        float effectVolume = AudioUtils.LinearToDecibel((float)effectGrade * 0.25f);
+        float musicVolume = AudioUtils.LinearToDecibel(musicGrade * 0.25f);
+        float effectVolume = AudioUtils.LinearToDecibel(effectGrade * 0.25f);
         AudioManager.Instance.SetupMusicVolume(musicVolume);
         AudioManager.Instance.SetupEffectVolume(effectVolume);
     }
