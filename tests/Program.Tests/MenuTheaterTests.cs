@@ -217,7 +217,7 @@ public class MenuTheaterTests
         menu.SetActive(true);
 
         string settings = Path.Combine(Application.persistentDataPath, "GameSettings.json");
-        Assert.Equal(InputManager.BaseInput.InputTouch, JsonConvert.DeserializeObject<GameConfigs>(File.ReadAllText(settings)).inputType);
+        Assert.Equal(2, JsonConvert.DeserializeObject<GameConfigs>(File.ReadAllText(settings)).inputType);
         Assert.Equal(GlobalConfigs.GameInputTypeNameList[InputManager.BaseInput.InputTouch], dropdown.options[0].text);
         Assert.Single(dropdown.options);
         Assert.Equal(GlobalConfigs.GameInputTypeNameList[InputManager.BaseInput.InputTouch], dropdown.captionText.text);
